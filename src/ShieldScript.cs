@@ -1,0 +1,59 @@
+using UnityEngine;
+
+/// <summary>
+/// Raises a fighter's armour by value for 3 seconds while following the target transform.
+/// </summary>
+public class ShieldScript : MonoBehaviour
+{
+    int value;
+    Transform target;
+    Unit figther;
+
+    public static void GetInstance(int v, Transform t, Unit f)
+    {
+        var wood = (Resources.Load($"Prefabs/Effects/Shield") as GameObject);
+        wood = Instantiate(wood);
+        wood.GetComponent<ShieldScript>().Init(v, t, f);
+    }
+
+    void Update()
+    {
+        // Only the transform is checked; the armour restore is guarded separately in the
+        // coroutine.
+        if(!target)
+        {
+            Destroy(gameObject);
+            return;
+        }
+
+        transform.position = target.position;
+    }
+
+    void Init(int v, Transform t, Unit f)
+    {
+        value = v;
+        target = t;
+        figther = f;
+
+        StartCoroutine(StoreWood());
+    }
+
+    System.Collections.IEnumerator StoreWood()
+    {
+        if (figther)
+        {
+            figther.armor += value;        
+        }
+
+        yield return new WaitForSeconds(3);
+
+        // Armour is removed only if the fighter still exists, so a destroyed fighter is left
+        // alone.
+        if (figther)
+        {
+            figther.armor -= value;
+        }
+
+        Destroy(gameObject);
+    }
+}
