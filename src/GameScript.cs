@@ -1678,9 +1678,9 @@ public class GameScript : MonoBehaviour
             }
             else if (text.name.Equals("SkillKills"))
             {
-                // -1 means no further upgrade, so only the kill count is shown and the progress
+                // 0 means no further upgrade, so only the kill count is shown and the progress
                 // bar is full.
-                if (heroPlayer.KillsNeededForNextUpgrade() == -1)
+                if (heroPlayer.KillsNeededForNextUpgrade() == 0)
                     text.text = "Kills: " + heroPlayer.kills;
                 else
                     text.text = "Kills: " + heroPlayer.kills + "/" +
@@ -1691,7 +1691,7 @@ public class GameScript : MonoBehaviour
             if (image.name.Equals("NextHeroUpgradeProgress"))
             {
                 var progress = (float)heroPlayer.kills / heroPlayer.KillsNeededForNextUpgrade();
-                if (heroPlayer.KillsNeededForNextUpgrade() == -1) progress = 1;
+                if (heroPlayer.KillsNeededForNextUpgrade() == 0) progress = 1;
                 image.transform.localScale = new Vector3(progress * 1, 1, 1);
             }
 
@@ -2083,7 +2083,7 @@ public class GameScript : MonoBehaviour
             }
             else if (text.name.Equals("GameOverTrophyText"))
             {
-                if (!IsUntouchableAchievements())
+                if (IsUntouchableAchievements())
                 {
                     if (LevelInfo.lvl == Level.Farming1)
                         text.text =
@@ -2094,11 +2094,12 @@ public class GameScript : MonoBehaviour
                     else if (LevelInfo.lvl == Level.TowerDefense1)
                         text.text =
                             "You finished the game with at least 10 lifes left and earn 50 extra coins";
-                    else if (LevelInfo.lvl == Level.TowerDefense1)
+                    else if (LevelInfo.lvl == Level.TowerDefense2)
                         text.text =
                             "You finished the game with at least 2 lifes left and earn 50 extra coins";
-                    Destroy(text.gameObject);
                 }
+                else
+                    Destroy(text.gameObject);
             }
             else if (text.name.Equals("RewardLevelUnlockedText"))
             {
@@ -2137,8 +2138,8 @@ public class GameScript : MonoBehaviour
             else if (text.name.Equals("GameOverStatsRoundsText"))
                 text.text = "Rounds: " + roundCounter;
             else if (text.name.Equals("GameOverStatsTimeText"))
-                text.text = "Time: " + (Time.timeSinceLevelLoad / 60).ToString("00") + ":" +
-                            (Time.timeSinceLevelLoad % 60).ToString("00");
+                text.text = "Time: " + ((int)Time.timeSinceLevelLoad / 60).ToString("00") + ":" +
+                            ((int)Time.timeSinceLevelLoad % 60).ToString("00");
             else if (text.name.Equals("UnitOfTheMatchKillsText"))
                 text.text = unitOfTheMatch?.kills + " Kills";
 

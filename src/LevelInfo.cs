@@ -88,9 +88,8 @@ public class LevelInfo
 			return new LevelInfo (3, HeroMenu.Hero.Dragon, type, 100, 2000, 12, 1, new FighterType[]{ FighterType.Swordman, FighterType.Kingsguard, FighterType.Archer, FighterType.FireMage, FighterType.Healer }, new SkillType[]{ SkillType.Heal }, SkillType.None, FighterType.Hunter);
 		case Level.Confrontation1:
 			return new LevelInfo (4, HeroMenu.Hero.Disciple, type, 100, 1000, 14, 3, new FighterType[]{ FighterType.Pikeman, FighterType.Swordman, FighterType.Archer }, new SkillType[]{ SkillType.Shield, SkillType.Heal, SkillType.Bats }, SkillType.None, FighterType.FireMage);
-		// Shares id 4 with Confrontation1, so id alone does not tell these two levels apart.
 		case Level.Confrontation2:
-			return new LevelInfo (4, HeroMenu.Hero.Disciple, type, 100, 2000, 14, 6, new FighterType[]{ FighterType.Pikeman, FighterType.Swordman, FighterType.Archer, FighterType.Healer, FighterType.ElectroMage }, new SkillType[]{ SkillType.Shield, SkillType.Bats, SkillType.Scorpion }, SkillType.None, FighterType.Priest);
+			return new LevelInfo (21, HeroMenu.Hero.Disciple, type, 100, 2000, 14, 6, new FighterType[]{ FighterType.Pikeman, FighterType.Swordman, FighterType.Archer, FighterType.Healer, FighterType.ElectroMage }, new SkillType[]{ SkillType.Shield, SkillType.Bats, SkillType.Scorpion }, SkillType.None, FighterType.Priest);
 		case Level.Human2:
 			return new LevelInfo (5, HeroMenu.Hero.Disciple, type, 100, 2000, 12, 3, new FighterType[]{ FighterType.Swordman, FighterType.Tank, FighterType.UndeadMage, FighterType.FireMage }, new SkillType[]{ SkillType.Heal, SkillType.Skelotons }, SkillType.None, FighterType.Kingsguard);
 		case Level.Farming1:

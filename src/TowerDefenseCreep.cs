@@ -214,6 +214,7 @@ public class TowerDefenseCreep : Unit
         type = info.type;
         health = maxHealth = info.GetHealth();
         armor = info.GetArmor();
+        damage = info.GetDamage();
         MoveSpeed = info.GetMovingspeed();
         Gold = info.GetGold();
         attackSpeed = info.attackSpeed;

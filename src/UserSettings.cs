@@ -18,10 +18,8 @@ public class UserSettings : MonoBehaviour
     /// </summary>
     public static bool IsNewVersion()
 	{
-		// True only when the stored key matches the running version, i.e. when the version is
-		// unchanged; it reads "Application.version", not the "AppVersion" key that SaveNewVersion
-		// writes.
-		return PlayerPrefs.GetString("Application.version","")==Application.version;
+		// True when the version saved by SaveNewVersion differs from the running one.
+		return PlayerPrefs.GetString("AppVersion","")!=Application.version;
 	}
 
     /// <summary>
