@@ -242,7 +242,7 @@ public class Fighter : Unit {
 				if (unit.team == team &&
 					Vector2.Distance(unitTransform.position, unit.unitTransform.position) < attackDistance) {
 
-					var healScript = HealingScript.GetInstance(damage, unit);
+					HealingScript.GetInstance(damage, unit);
 				}
 			}
 
@@ -624,7 +624,7 @@ public class Fighter : Unit {
 				}
 
 			    if (fireDamage > 0) {
-				    var burn = Burn.GetInstance(fireDamage, target.unitTransform, target);
+				    Burn.GetInstance(fireDamage, target.unitTransform, target);
 			    }
 
 			    if (target.TakeDamage(damageToAdd, false, team)) {

@@ -59,7 +59,7 @@ public class LevelMenu : MonoBehaviour
                         if(levelInfo.IsFarmingLevel())
                             image.enabled = false;
                         else 
-                            image.enabled = UserSettings.GetPerfectUnlocked(i);
+                            image.enabled = UserSettings.GetPerfectUnlocked(levelInfo.id);
                     } else if(image.name.Equals("SkillRewardImage")) {
                         // Skill, unit and money rewards are shown only on the current stage.
                         if(currentLevel == i ) {
@@ -78,7 +78,7 @@ public class LevelMenu : MonoBehaviour
                                 image.enabled = false;
                             } else {
                                 FighterInfo fighterInfo = FighterInfo.GetFighterInfo(levelInfo.unitReward);
-                                image.sprite = Resources.LoadAll<Sprite>("Units/preview")[fighterInfo.PreviewImageIndex];
+                                image.sprite = Resources.LoadAll<Sprite>("Units/preview")[fighterInfo.previewImageIndex];
                             }
                         } else {
                             image.enabled = false;
@@ -132,7 +132,7 @@ public class LevelMenu : MonoBehaviour
                     if(k < levelInfo.figthers.Count) {
                         FighterType fighter = levelInfo.figthers[k]; 
                         FighterInfo fighterInfo = FighterInfo.GetFighterInfo(fighter);
-                        fighterImage.GetComponent<Image>().sprite=Resources.LoadAll<Sprite>("Units/preview")[fighterInfo.PreviewImageIndex];
+                        fighterImage.GetComponent<Image>().sprite=Resources.LoadAll<Sprite>("Units/preview")[fighterInfo.previewImageIndex];
                     } else {
                         fighterImage.GetComponent<Image>().sprite=Resources.LoadAll<Sprite>("Units/preview")[25];
                     }
