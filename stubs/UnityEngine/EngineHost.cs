@@ -102,6 +102,17 @@ namespace UnityEngine
         }
 
         // ---- One frame
+        static void RunStarts()
+        {
+            for (int i = 0; i < behaviours.Count; i++)
+            {
+                var b = behaviours[i];
+                if (b.started || !Live(b)) continue;
+                b.started = true;
+                if (Call(b, "Start") is IEnumerator routine) b.StartCoroutine(routine);
+            }
+        }
+
         public static void Step(float deltaTime)
         {
             inStep = true;
@@ -111,16 +122,11 @@ namespace UnityEngine
                 Time.deltaTime = deltaTime;
                 Time.now += deltaTime;
                 Input.NextFrame();
-                for (int i = 0; i < behaviours.Count; i++)
-                {
-                    var b = behaviours[i];
-                    if (b.started || !Live(b)) continue;
-                    b.started = true;
-                    if (Call(b, "Start") is IEnumerator routine) b.StartCoroutine(routine);
-                }
-                int count = behaviours.Count;   // created during Update: Start next frame, then Update
+                RunStarts();
+                int count = behaviours.Count;   // created during Update: Start later this frame, Update next frame
                 for (int i = 0; i < count; i++)
                     if (behaviours[i].started && Live(behaviours[i])) Call(behaviours[i], "Update");
+                RunStarts();
                 Resume(false);
                 Physics2D.Simulate();
                 Resume(true);
