@@ -139,7 +139,7 @@ public static class Player
 
         var open = ActiveObjects().Where(o => o.name.EndsWith("Dialog") || o.name.EndsWith("Dialog(Clone)")).ToList();
         foreach (var d in open.Where(d => !dialogs.Contains(d))) Print("dialog opened: " + d.name);
-        foreach (var d in dialogs.Where(d => !open.Contains(d))) Print("dialog closed: " + (d != null ? d.name : "(destroyed)"));
+        foreach (var d in dialogs.Where(d => !open.Contains(d))) Print("dialog closed: " + d.name);
         dialogs.Clear();
         dialogs.UnionWith(open);
     }
