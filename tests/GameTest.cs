@@ -1,0 +1,44 @@
+using System;
+using System.Collections.Generic;
+using Firebase.Analytics;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Each test starts the game afresh: empty prefs kept in memory, no scene objects, the host's
+/// layout registered, and what the player would see collected in Seen.
+/// </summary>
+public abstract class GameTest : IDisposable
+{
+    protected readonly List<string> Seen = new List<string>();
+
+    protected GameTest()
+    {
+        EngineHost.Reset();
+        EngineHost.PrefsPath = null;
+        EngineHost.Output = Seen.Add;
+        FirebaseAnalytics.Logged.Clear();
+        UnityEngine.Random.InitState(7);
+        Layout.Register();
+        Screen.width = 1080;
+        Screen.height = 1920;
+    }
+
+    /// <summary>Opens a scene as the editor would and runs its first frame.</summary>
+    protected static void Open(string scene) => Player.OpenScene(scene);
+
+    /// <summary>Saves the level a match plays, as the level map's Fight button does.</summary>
+    protected static void PlayLevel(Level level, string scene = "Game")
+    {
+        UserSettings.SetEnemy(LevelInfo.GetHeroInfo(level));
+        Open(scene);
+    }
+
+    public void Dispose()
+    {
+        EngineHost.Reset();
+        EngineHost.Output = Console.WriteLine;
+    }
+}
