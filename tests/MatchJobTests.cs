@@ -1,0 +1,408 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Firebase.Analytics;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>Jobs J10-J25: the match scenes, played as the player.</summary>
+public class MatchJobTests : GameTest
+{
+    private static GameScript Game => Camera.main.GetComponent<GameScript>();
+    private static InstanceManager Instances => Player.Find("InstanceManager").GetComponent<InstanceManager>();
+    private static Platoo Platoo(string name) => Player.Find(name).GetComponent<Platoo>();
+    private static string Scene => SceneManager.GetActiveScene().name;
+
+    private static void Play(Level level, string scene = "Game")
+    {
+        PlayLevel(level, scene);
+        Player.Wait(0.1f);
+    }
+
+    /// <summary>Taps an own platoo and buys the n-th fighter the dialog offers.</summary>
+    private static void Buy(string platoo, int item)
+    {
+        Player.Tap(platoo);
+        Player.Click("FighterItemBuyButton#" + item);
+        Player.Wait(0.3f);
+    }
+
+    /// <summary>Steps frames until the running round is over (the state falls back to Start).</summary>
+    private static void FinishRound(float limit = 60)
+    {
+        for (var t = 0f; Game.State != GameScript.GameState.Start && t < limit; t += Player.Delta) Player.Frame();
+        Assert.Equal(GameScript.GameState.Start, Game.State);
+    }
+
+    [Fact]
+    public void J10_MatchSetup_HeroesAiGoldFarmsCameraAndButtonsFromTheSavedLevel()
+    {
+        PlayerPrefs.SetInt("hero", 1);
+        PlayerPrefs.SetInt("HeroExtraHealth", 200);
+        UserSettings.SetSoundOn(false);
+        Play(Level.Boss1, "GameBoss");
+
+        Assert.Equal(700, Game.heroPlayer.maxHealth);
+        Assert.Equal(2000, Game.heroEnemy.maxHealth);
+        Assert.Equal(12, Game.heroEnemy.damage);
+        Assert.NotNull(Game.GetComponent<HumanEnemy>());
+        Assert.Equal("8", Player.TextOf("GoldCountText"));
+        Assert.Equal(new Vector3(0, -1.5f, -10), Camera.main.transform.position);
+        Assert.Null(Player.Find("FightButton"));
+        Assert.Null(Player.Find("TowersBottom"));
+        Assert.False(Player.Find("SkillButton(Clone)").GetComponent<Button>().interactable);
+        Assert.Single(Game.CreepSpawns.Single().creeps);
+        Assert.False(Instances.isSoundOn);
+        Assert.False(Camera.main.GetComponent<AudioSource>().isPlaying);
+    }
+
+    [Fact]
+    public void J11_BuyFighter_PaysGoldAndBuildsUnit()
+    {
+        Play(Level.Boss1, "GameBoss");   // 8 gold, farming open: the side lane is buildable
+        Player.Tap("Left1");
+        Assert.Equal(new[] { "Swordman" }, Player.Find("FighterPanel").GetComponentsInChildren<Text>()
+            .Where(t => t.name == "UnitTitle").Select(t => t.text));
+        Player.Click("FighterItemBuyButton");
+        Player.Wait(0.3f);
+        Assert.Equal(FighterType.Swordman, Platoo("Left1").unit);
+        Assert.Equal("4", Player.TextOf("GoldCountText"));
+        Assert.Equal(4, Game.CreepSpawns.Single().cost);   // the lane's farm costs what was built on it
+        Assert.NotNull(Player.Find("FightButton"));
+
+        Buy("Mid1", 2);                     // Swordman: 0 gold left
+        Player.Tap("Mid2");
+        Player.Click("FighterItemBuyButton#1");
+        Assert.NotNull(Player.Find("FightersDialog(Clone)"));
+        Assert.Equal(FighterType.None, Platoo("Mid2").unit);
+        Player.Key(KeyCode.Escape);
+        Player.Wait(0.3f);
+
+        Game.heroPlayer.AddGold(14);        // five pikemen and a swordman fill the remaining platoos
+        foreach (var name in new[] { "Mid2", "Mid3", "Mid4", "Mid5", "Mid6", "Left2" }) Buy(name, 1);
+        Assert.Equal(5, Game.heroPlayer.gold);
+        Assert.Contains("notification: Full house bonus +5", Seen);
+    }
+
+    [Fact]
+    public void J12_FighterUpgrades_BuyUpgradeChooseHunterTargetDestroy()
+    {
+        Play(Level.Human1);
+        Platoo("EnemyMid2").SetUnit(FighterType.Archer);
+        Platoo("Mid1").SetUnit(FighterType.Hunter);
+        Player.Tap("Mid1");
+        Assert.Equal("Hunter", Player.TextOf("TitleText"));
+        Assert.Equal("Kills: 0/10", Player.TextOf("UnitKills"));
+        Assert.Equal(FighterType.Pikeman, Platoo("Mid1").hunterTarget);   // first enemy type
+
+        Player.Click("FighterUpgradeOption(Clone)#2");
+        Assert.Equal(FighterType.Archer, Platoo("Mid1").hunterTarget);
+        Player.Click("UpgradeItem(Clone)");   // Dagger1 for 3 of 5 gold
+        Assert.Equal(new[] { UpgradeType.Dagger1 }, Platoo("Mid1").upgrades);
+        Assert.Equal(2, Game.heroPlayer.gold);
+        Assert.Equal("+3 Damage", Player.TextOf("UpgradedItem(Clone)"));
+
+        Player.Click("DestroyButton");
+        Player.Click("DestroyFighterYesButton");
+        Assert.Equal(FighterType.None, Platoo("Mid1").unit);
+        Assert.Null(Player.Find("FighterUpgradeDialog(Clone)"));
+    }
+
+    [Fact]
+    public void J13_DefenseTowers_UpgradeDialogBuyAndDestroy()
+    {
+        Play(Level.Boss1, "GameBoss");
+        var tower = Player.Find("DefenseTowerPlayer1").GetComponent<DefenseTower>();
+        Player.Tap("DefenseTowerPlayer1");
+        Assert.Equal("Defense", Player.TextOf("TitleText"));
+        Assert.Equal("6", Player.TextOf("UnitDamage"));
+
+        Player.Click("UpgradeItem(Clone)#3");   // Damage +3 for 4 gold
+        Assert.Equal(9, tower.damage);
+        Assert.Equal(4, Game.heroPlayer.gold);
+        Assert.Equal("9", Player.TextOf("UnitDamage"));
+
+        Player.Click("DestroyButton");
+        Player.Click("DestroyFighterYesButton");
+        Player.Frame();
+        Assert.Null(Player.Find("DefenseTowerPlayer1"));
+        Assert.DoesNotContain(tower, Instances.defenseTowers);
+        Assert.Contains(Instances.platoos, p => p.team == 0 && p.transform.position == new Vector3(-1.7f, -2.5f, 0));
+    }
+
+    [Fact]
+    public void J14_Rounds_FightButtonSpawnsFightersRoundResultAndFarmingGift()
+    {
+        Play(Level.Human1);                 // the enemy builds a pikeman at once
+        Buy("Mid1", 2);                     // Swordman
+        Player.Click("FightButton");
+        Assert.Equal("Round 1", Player.TextOf("NotificationBox"));
+        Assert.Equal(2, Instances.fighters.Count);
+        Assert.True(Player.Find("SkillButton(Clone)").GetComponent<Button>().interactable);
+
+        FinishRound();
+        Assert.Equal("You won the round +1", Player.TextOf("NotificationBox"));
+        Assert.NotNull(Player.Find("FightButton"));
+        Assert.False(Player.Find("SkillButton(Clone)").GetComponent<Button>().interactable);
+
+        Player.Wait(3.5f);
+        Player.Click("FightButton");
+        FinishRound();
+        Assert.Null(Player.Find("Fog2"));
+        Player.Click("FarmingGiftFarmButton");
+        Assert.Equal(FighterType.Swordman, Platoo("Left1").unit);
+    }
+
+    [Fact]
+    public void J15_CombatRules_AFightersKillsEarnItsPlatooTheKillerUpgrade()
+    {
+        Play(Level.Human1);                 // the enemy's pikeman: 20 health, armor 1
+        var mid1 = Platoo("Mid1");
+        mid1.SetUnit(FighterType.Kingsguard);
+        mid1.kills = 9;
+        Game.StartNextRound();
+        FinishRound();
+
+        Assert.Equal(10, mid1.kills);
+        Assert.Contains(UpgradeType.Killer1, mid1.upgrades);
+        Assert.Contains("notification: Kingsguard: Killer +1", Seen);
+    }
+
+    [Fact]
+    public void J16_HeroSkills_SkillButtonCastsByHeroLevelThenCoolsDown()
+    {
+        UserSettings.SetSkill(0, SkillType.Rat);
+        Play(Level.Human1);
+        var button = Player.Find("SkillButton(Clone)").GetComponent<Button>();
+        Assert.False(button.interactable);
+        Buy("Mid1", 1);
+        Player.Click("FightButton");
+        Game.heroPlayer.nextSkill[0] = 0;                          // the cooldown is over
+        for (var i = 0; i < 25; i++) Game.heroPlayer.IncreaseKill(); // hero level 1: 7 rats
+
+        Player.Click("SkillButton(Clone)");
+        Assert.Equal(7, Instances.fighters.Count(f => f.Unit == FighterType.Rat && f.team == 0));
+        Assert.False(button.interactable);
+        Assert.InRange(Game.heroPlayer.nextSkill[0], 59, 60);
+    }
+
+    [Fact]
+    public void J17_Farms_FarmingDialogShowsWaveAndClearedFarm_RoundCounter()
+    {
+        Play(Level.Farming1, "GameFarming");
+        Player.Tap("Farm03");
+        Assert.Equal("Level 1", Player.TextOf("FarmingLevelText"));
+        Assert.Equal("Bloody Eye", Player.TextOf("FarmingDialogUnitItem(Clone)"));
+        Player.Key(KeyCode.Escape);
+
+        Game.CreepSpawns[2].creeps.Single().GetComponent<Golem>().TakeDamage(100, true, 0);
+        Player.Wait(1);
+        Player.Tap("Farm03");
+        Assert.Equal("Congratulation,\nyou cleared this farm.", Player.TextOf("FarmingLevelText"));
+        Assert.Equal("2", Player.TextOf("FarmingIncomeText"));
+        Player.Key(KeyCode.Escape);
+
+        Player.Wait(0.3f);
+        Buy("Mid1", 1);
+        Player.Click("FightButton");
+        FinishRound();
+        Assert.Equal("2/10", Player.TextOf("LevelCountText"));
+    }
+
+    [Fact]
+    public void J18_EnemyAi_BuildsAndUpgradesWithItsGold()
+    {
+        Play(Level.Conquer1, "GameConquer");
+        Assert.Equal(FighterType.Swordman, Platoo("Stage0A").unit);   // first action: a swordman for 4 of 5 gold
+        Assert.Equal(1, Game.heroEnemy.gold);
+
+        Game.heroEnemy.AddGold(20);
+        Player.Wait(40);
+        var stage0 = new[] { "Stage0A", "Stage0B", "Stage0C" }.Select(Platoo).ToList();
+        Assert.All(stage0, p => Assert.NotEqual(FighterType.None, p.unit));
+        Assert.Contains(UpgradeType.Sword3, stage0[0].upgrades);
+        var spent = stage0.Sum(p => FighterInfo.GetFighterInfo(p.unit).cost + p.upgrades.Sum(u => UpgradeInfo.GetUpgradeInfo(u).cost));
+        Assert.Equal(25 - spent, Game.heroEnemy.gold);
+    }
+
+    [Fact]
+    public void J19_GameOver_FirstWinUnlocksRewards_FinishEverything_AgainRestarts()
+    {
+        foreach (Level level in Enum.GetValues(typeof(Level)))
+            if (level != Level.Human1) UserSettings.SaveUnlockedLevel(LevelInfo.GetHeroInfo(level));
+        Play(Level.Human1);
+        Game.SetGameOver(GameScript.PLAYER_TEAM);
+        Player.Frame();
+
+        Assert.Equal("You won", Player.TextOf("GameoverTitleText"));
+        Assert.Equal("Rounds: 0", Player.TextOf("GameOverStatsRoundsText"));
+        Assert.NotNull(Player.Find("UnlockFighterHeader"));
+        Assert.Contains(FighterType.Tank, UserSettings.GetUnlockedFighters());
+        Assert.Contains(SkillType.Thunder, UserSettings.GetUnlockedSkills());
+        Assert.Contains(Level.Human1, UserSettings.GetUnlockedLevels());
+        Assert.Equal(150, UserSettings.GetCoins());
+        Assert.NotNull(Player.Find("FinishEverytingDialog(Clone)"));
+        Assert.Null(Player.Find("FightButton"));
+
+        Player.Click("FinishEverythingCloseButton");
+        Player.Click("GameoverAgainButton");
+        Player.Wait(0.1f);
+        Assert.Equal("Game", Scene);
+        Assert.Null(Player.Find("GameoverDialog(Clone)"));
+        Assert.Equal(GameScript.GameState.Start, Game.State);
+    }
+
+    [Fact]
+    public void J20_QuitDialog_PausesRoundSavesSettingsAndGoesToLevelMap()
+    {
+        Play(Level.Human1);
+        Buy("Mid1", 1);
+        Player.Click("FightButton");
+        Player.Key(KeyCode.Escape);
+        Assert.NotNull(Player.Find("QuitGameDialog(Clone)"));
+        Assert.Equal(GameScript.GameState.Pause, Game.State);
+
+        Player.Click("AudioButton");
+        Player.Click("CameraAutoButton");
+        Player.Click("ScreenAlwaysOnButton");
+        Player.Find("OrientationDropdown").GetComponent<Dropdown>().value = 2;
+        Assert.False(UserSettings.IsSoundOn());
+        Assert.False(UserSettings.IsCameraAutoOn());
+        Assert.False(UserSettings.IsScreenAlwaysOn());   // on by default
+        Assert.Equal(SleepTimeout.SystemSetting, Screen.sleepTimeout);
+        Assert.Equal(2, UserSettings.GetOrientation());
+        Assert.Equal(ScreenOrientation.LandscapeLeft, Screen.orientation);
+
+        Player.Key(KeyCode.Escape);
+        Assert.Null(Player.Find("QuitGameDialog(Clone)"));
+        Assert.Equal(GameScript.GameState.Running, Game.State);
+        Player.Key(KeyCode.Escape);
+        Player.Click("QuitButtonYes");
+        Assert.Equal("LevelMapScene", Scene);
+    }
+
+    [Fact]
+    public void J21_Tutorial_HintsGoldDialogAndFinishUnlocksHealer()
+    {
+        Play(Level.Spider1);
+        Assert.NotNull(Player.Find("ArrowHint"));
+        Buy("Mid1", 1);                     // Pikeman: 3 gold left
+        Assert.Null(Player.Find("ArrowHint"));
+        Game.heroPlayer.AddGold(2);
+        Player.Click("FightButton");        // 5 gold unspent: spend it first
+        Assert.NotNull(Player.Find("TutorialGoldDialog(Clone)"));
+        Assert.Equal(GameScript.GameState.Start, Game.State);
+        Player.Click("TutorialGoldCloseButton");
+        Player.Wait(0.3f);
+        Buy("Mid2", 1);
+
+        Player.Click("FightButton");
+        Assert.Equal(GameScript.GameState.Running, Game.State);
+        Player.Click("SkillButton(Clone)");
+        Player.Wait(1.1f);
+        Assert.NotNull(Player.Find("FinishTutorialDialog(Clone)"));
+        Assert.Contains(FighterType.Healer, UserSettings.GetUnlockedFighters());
+        Assert.Equal(GameScript.GameState.Pause, Game.State);
+        Assert.Contains(FirebaseAnalytics.EventTutorialComplete, FirebaseAnalytics.Logged);
+        Assert.Null(Player.Find("ArrowHintUI"));
+        Player.Click("FinishTutorialCloseButton");
+        Assert.Equal(GameScript.GameState.Running, Game.State);
+    }
+
+    [Fact]
+    public void J22_TowerDefense_WaveInfoTowersKillCreepsThatTurnAtMarkers()
+    {
+        Play(Level.TowerDefense1, "GameTowerDefense");
+        Assert.Equal("10", Player.TextOf("HeartCountText"));
+        Assert.Equal("1/8", Player.TextOf("LevelCountText"));
+        var ratBox = Player.Find("CreepInfoGroup").GetComponentsInChildren<CreepInfoBox>().Single(b => b.type == FighterType.Rat);
+        Assert.Equal("5", ratBox.text.text);   // the first wave: five rats
+
+        Player.Tap("TowerSpot3");
+        Player.Click("FighterItemBuyButton");   // Archer, the only tower fighter unlocked
+        Player.Click("FightButton");
+        Assert.Equal("Round 1", Player.TextOf("NotificationBox"));
+        Player.Wait(1);
+        var rat = Instances.towerDefenseCreeps.Single();
+        for (var t = 0f; rat && rat.direction == TowerDefensePath.Direction.Bottom && t < 20; t += Player.Delta) Player.Frame();
+        Assert.Equal(TowerDefensePath.Direction.Right, rat.direction);
+        for (var t = 0f; ratBox.count == 5 && t < 30; t += Player.Delta) Player.Frame();
+        Assert.Equal("4", ratBox.text.text);    // the archer killed one
+        Assert.Equal("10", Player.TextOf("HeartCountText"));
+    }
+
+    [Fact]
+    public void J23_Conquer_StageFallsTriggerFiresEnemySkills()
+    {
+        Play(Level.Conquer1, "GameConquer");
+        var gold = Game.heroPlayer.gold;
+        Player.Find("DefenseTowerEnemy").GetComponent<DefenseTower>().TakeDamage(1000, true, 0);
+        Player.Wait(0.2f);
+
+        Assert.Null(Player.Find("StageFog1"));
+        Assert.All(new[] { "Stage1A", "Stage1B", "Stage1C" }.Select(Platoo), p => Assert.Equal((1, 0), (p.team, p.lane)));
+        Assert.Equal(gold + 2, Game.heroPlayer.gold);
+        Assert.Contains(Seen, l => l.StartsWith("notification: Enemy extra gold +"));
+
+        var rat = Game.heroEnemy.SkillTypes.IndexOf(SkillType.Rat);
+        Game.heroEnemy.nextSkill[rat] = 0;
+        var go = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefabs/Units/SwordmanFighter"));
+        go.transform.position = Player.Find("Trigger1").transform.position;
+        go.GetComponent<Fighter>().InitUnit(Instances, 0, true, FighterType.Swordman, new List<UpgradeType>());
+        Player.Wait(0.2f);
+        Assert.Equal(5, Instances.fighters.Count(f => f.Unit == FighterType.Rat && f.team == 1));
+    }
+
+    [Fact]
+    public void J24_Camera_ArrowsAndZoomStayInBounds_AutoCameraFollowsTheRound()
+    {
+        Play(Level.Human1);
+        var cam = Camera.main;
+        var from = new Vector3(100, 1800);   // a drag of 100 px to the right pans the map left
+        EngineHost.SetMouse(from, true);
+        Player.Frame();
+        EngineHost.SetMouse(from + new Vector3(100, 0), true);
+        Player.Frame();
+        EngineHost.SetMouse(from + new Vector3(100, 0), false);
+        Player.Frame();
+        Assert.Equal(-100 * 0.1f * Player.Delta, cam.transform.position.x, 3);
+
+        EngineHost.SetKey(KeyCode.RightArrow, true);
+        Player.Wait(0.5f);
+        Assert.InRange(cam.transform.position.x, 0.5f, 1.0f);
+        Player.Wait(3);
+        EngineHost.SetKey(KeyCode.RightArrow, false);
+        Assert.Equal(5 - 2.5f * 1080 / 1920, cam.transform.position.x, 3);
+
+        EngineHost.SetKey(KeyCode.Period, true);
+        Player.Wait(3);
+        EngineHost.SetKey(KeyCode.Period, false);
+        Assert.Equal(4.5f, cam.orthographicSize, 3);
+        Assert.Equal(-5 + 4.5f, cam.transform.position.y, 3);
+
+        Buy("Mid1", 1);
+        Player.Click("FightButton");
+        Player.Wait(3);
+        Assert.InRange(cam.transform.position.y, -0.1f, 0.1f);
+    }
+
+    [Fact]
+    public void J25_Analytics_TutorialLevelEndAndCoinsEarnedAndSpent()
+    {
+        Play(Level.Spider1);
+        Assert.Contains(FirebaseAnalytics.EventTutorialBegin, FirebaseAnalytics.Logged);
+        Game.SetGameOver(GameScript.PLAYER_TEAM);
+        Player.Frame();
+        Assert.Contains(FirebaseAnalytics.Logged, l => l.StartsWith("level_end level=0 time=") && l.EndsWith(" reward=150 winner=yes"));
+        Assert.Contains("earn_virtual_currency virtual_currency_name=coins value=150", FirebaseAnalytics.Logged);
+
+        Player.Click("GameoverQuitButton");
+        Player.Wait(0.1f);
+        Assert.Equal("HeroMenuScene", Scene);
+        Player.Click("ButtonImage#2");
+        Player.Click("UnlockUpgradeButton");
+        Assert.Contains(FirebaseAnalytics.Logged, l => l.StartsWith("spend_virtual_currency ") && l.EndsWith(" value=100"));
+    }
+}
