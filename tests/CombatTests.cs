@@ -1,0 +1,81 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Damage, armor, critical hits and kills between real fighters of a match.</summary>
+public class CombatTests : GameTest
+{
+    private static InstanceManager Instances => Player.Find("InstanceManager").GetComponent<InstanceManager>();
+
+    /// <summary>Builds a fighter from its prefab as the skills and the undead mage do, and runs its first frame.</summary>
+    private static Fighter Spawn(FighterType type, int team, float x, float y, params UpgradeType[] upgrades)
+    {
+        var go = Object.Instantiate(Resources.Load<GameObject>("Prefabs/Units/" + FighterInfo.GetFighterInfo(type).prefabName));
+        go.transform.position = new Vector3(x, y, 0);
+        var fighter = go.GetComponent<Fighter>();
+        fighter.InitUnit(Instances, team, true, type, new List<UpgradeType>(upgrades));
+        Player.Frame();
+        return fighter;
+    }
+
+    [Fact]
+    public void ArmorTakesOffDamageUnlessTheHitIgnoresIt()
+    {
+        PlayLevel(Level.Human1);
+        var swordman = Spawn(FighterType.Swordman, 1, 2.5f, 0);   // health 25, armor 2
+
+        swordman.TakeDamage(5, false, 0);
+        Assert.Equal(22, swordman.health);
+        swordman.TakeDamage(5, true, 0);
+        Assert.Equal(17, swordman.health);
+        Assert.False(swordman.TakeDamage(2, false, 0));
+        Assert.Equal(17, swordman.health);
+    }
+
+    [Fact]
+    public void OnlyTheKillingHitCountsAndTheDeadLeaveTheField()
+    {
+        PlayLevel(Level.Human1);
+        var pikeman = Spawn(FighterType.Pikeman, 1, 2.5f, 0);
+
+        Assert.True(pikeman.TakeDamage(30, false, 0));
+        Assert.False(pikeman.TakeDamage(30, false, 0));
+        Player.Wait(1);
+
+        Assert.DoesNotContain(pikeman, Instances.fighters);
+        Assert.False(pikeman);
+    }
+
+    [Fact]
+    public void EveryFourthHitOfACriticalSwordIsDoubled()
+    {
+        PlayLevel(Level.Human1);
+        Spawn(FighterType.Kingsguard, 0, 2.5f, -0.5f, UpgradeType.CriticalSword1);   // damage 11
+        var tank = Spawn(FighterType.Tank, 1, 2.5f, -0.2f);                              // health 55, armor 3
+
+        var hits = new List<float>();
+        for (var last = tank.health; hits.Count < 4 && Time.timeSinceLevelLoad < 10; Player.Frame())
+        {
+            if (tank.health < last) hits.Add(last - tank.health);
+            last = tank.health;
+        }
+
+        Assert.Equal(new[] { 8f, 8f, 8f, 19f }, hits);
+    }
+
+    [Fact]
+    public void KillsRaiseThePlatoosKillerRank()
+    {
+        PlayLevel(Level.Human1);
+        var platoo = Player.Find("Mid1").GetComponent<Platoo>();
+        platoo.SetUnit(FighterType.Swordman);
+
+        for (var i = 0; i < 10; i++) platoo.IncreaseKills();
+        Assert.Contains(UpgradeType.Killer1, platoo.upgrades);
+        Assert.Equal("Swordman: Killer +1", Player.TextOf("NotificationBox"));
+
+        for (var i = 10; i < 30; i++) platoo.IncreaseKills();
+        Assert.Equal(new[] { UpgradeType.Killer2 }, platoo.upgrades.Where(u => u >= UpgradeType.Killer1 && u <= UpgradeType.Killer3));
+    }
+}
