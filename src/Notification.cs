@@ -7,6 +7,8 @@ using UnityEngine.UI;
 /// </summary>
 public static class Notification {
 
+	private static int shownFrame = -1;
+
 	/// <param name="value">gold or level, shown as "+value" after the text when above 0</param>
 	/// <param name="icon">index into Units/items, -1 for no icon</param>
 	public static void ShowNotification(string text, int value = 0, int icon = -1) {
@@ -15,7 +17,11 @@ public static class Notification {
 			return;
 		}
 
-		box.GetComponentInChildren<Text>().text = value > 0 ? text + " +" + value : text;
+		// Messages of the same frame are shown together, one a line.
+		var boxText = box.GetComponentInChildren<Text>();
+		var line = value > 0 ? text + " +" + value : text;
+		boxText.text = shownFrame == Time.frameCount && boxText.text != "" ? boxText.text + "\n" + line : line;
+		shownFrame = Time.frameCount;
 
 		foreach (var image in box.GetComponentsInChildren<Image>()) {
 			if (image.name.Equals("NotificationIcon")) {

@@ -344,7 +344,7 @@ public class MatchJobTests : GameTest
         Assert.Null(Player.Find("StageFog1"));
         Assert.All(new[] { "Stage1A", "Stage1B", "Stage1C" }.Select(Platoo), p => Assert.Equal((1, 0), (p.team, p.lane)));
         Assert.Equal(gold + 2, Game.heroPlayer.gold);
-        Assert.Contains(Seen, l => l.StartsWith("notification: Enemy extra gold +"));
+        Assert.Contains("notification: Finish stage +2\nEnemy extra gold +", string.Join("|", Seen));
 
         var rat = Game.heroEnemy.SkillTypes.IndexOf(SkillType.Rat);
         Game.heroEnemy.nextSkill[rat] = 0;
