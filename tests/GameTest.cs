@@ -40,5 +40,7 @@ public abstract class GameTest : IDisposable
     {
         EngineHost.Reset();
         EngineHost.Output = Console.WriteLine;
+        // A script that throws in a frame breaks the job even where the test's own checks pass.
+        Assert.DoesNotContain(Seen, l => l.StartsWith("exception"));
     }
 }

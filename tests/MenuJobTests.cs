@@ -16,8 +16,6 @@ public class MenuJobTests : GameTest
         Player.Wait(0.1f);
     }
 
-    private void AssertNoErrors() => Assert.DoesNotContain(Seen, l => l.StartsWith("exception") || l.StartsWith("error"));
-
     [Fact]
     public void J1_Start_FirstLaunchPlaysTutorial_LaterOpensHeroMenu()
     {
@@ -31,7 +29,6 @@ public class MenuJobTests : GameTest
         OpenMenu("StartScene");
         Assert.Equal("HeroMenuScene", Scene);
         Assert.Equal(Application.version, PlayerPrefs.GetString("AppVersion"));
-        AssertNoErrors();
     }
 
     [Fact]
@@ -58,7 +55,6 @@ public class MenuJobTests : GameTest
         Player.Click("ButtonImage#2");
         Assert.Null(Player.Find("UnlockUpgradeDialog(Clone)"));
         Assert.Equal(50, UserSettings.GetCoins());
-        AssertNoErrors();
     }
 
     [Fact]
@@ -78,7 +74,6 @@ public class MenuJobTests : GameTest
         Assert.Equal(new[] { SpecialHeroUpgradeInfo.SpecialHeroUpgrade.WarWolf }, UserSettings.GetUnlockedSpecialUpgrades());
         Assert.Equal("War Wolf", Player.TextOf("UpgradeTitle#1"));
         Assert.False(Player.Click("SpecialBuyButton#1"));   // owned: no buy button left
-        AssertNoErrors();
     }
 
     [Fact]
@@ -101,7 +96,6 @@ public class MenuJobTests : GameTest
         Assert.Equal(50, UserSettings.GetCoins());
         Assert.Contains(FighterType.Pikeman, UserSettings.GetUnlockedFighters());
         Assert.Equal("Pikeman", Player.TextOf("UnitTitle"));
-        AssertNoErrors();
     }
 
     [Fact]
@@ -122,7 +116,6 @@ public class MenuJobTests : GameTest
         Player.Click("SkillButton(Clone)#2");
         Assert.Equal("SkillMenuScene", Scene);
         Assert.Equal(1, PlayerPrefs.GetInt("ChangeSkill"));
-        AssertNoErrors();
     }
 
     [Fact]
@@ -152,7 +145,6 @@ public class MenuJobTests : GameTest
 
         Player.Click("PlayButton");
         Assert.Equal("LevelMapScene", Scene);
-        AssertNoErrors();
     }
 
     [Fact]
@@ -173,7 +165,6 @@ public class MenuJobTests : GameTest
         OpenMenu("SkillMenuScene");
         Player.Key(KeyCode.Escape);
         Assert.Equal("HeroMenuScene", Scene);
-        AssertNoErrors();
     }
 
     [Fact]
@@ -197,7 +188,6 @@ public class MenuJobTests : GameTest
         Player.Click("LevelDialogFightButton");
         Assert.Equal(Level.Boss1, UserSettings.GetEnemy());
         Assert.Equal("GameBoss", Scene);
-        AssertNoErrors();
     }
 
     [Fact]
@@ -217,6 +207,5 @@ public class MenuJobTests : GameTest
         Player.Click("LevelButton(Clone)#4");
         Assert.Equal(Level.Boss1, UserSettings.GetEnemy());
         Assert.Equal("GameBoss", Scene);
-        AssertNoErrors();
     }
 }

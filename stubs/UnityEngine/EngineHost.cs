@@ -123,12 +123,12 @@ namespace UnityEngine
                 Time.now += deltaTime;
                 Input.NextFrame();
                 RunStarts();
-                int count = behaviours.Count;   // created during Update: Start later this frame, Update next frame
+                int count = behaviours.Count;   // created later in the frame: Start before its end, Update next frame
                 for (int i = 0; i < count; i++)
                     if (behaviours[i].started && Live(behaviours[i])) Call(behaviours[i], "Update");
-                RunStarts();
                 Resume(false);
                 Physics2D.Simulate();
+                RunStarts();
                 Resume(true);
                 for (int i = 0; i < timedDestroy.Count; i++)
                     if (timedDestroy[i].time <= Time.now + 1e-6) { pendingDestroy.Add(timedDestroy[i].obj); timedDestroy.RemoveAt(i--); }
