@@ -35,7 +35,11 @@ public static class Player
         {
             case "click": Click(arg); break;
             case "tap": Tap(arg); break;
-            case "key": Key((KeyCode)Enum.Parse(typeof(KeyCode), arg, true)); break;
+            case "key":
+                if (Enum.TryParse(arg, true, out KeyCode key)) Key(key);
+                else Print("no key " + arg);
+                break;
+            case "select": Select(arg); break;
             case "wait": Wait(float.Parse(arg, CultureInfo.InvariantCulture)); break;
             case "scene": OpenScene(arg); break;
             case "text": Print(arg + ": " + (TextOf(arg) ?? "(none)")); break;
@@ -90,6 +94,20 @@ public static class Player
         EngineHost.SetMouse(point, false);
         Frame();
         return true;
+    }
+
+    /// <summary>Picks option VALUE of the dropdown on the named object: "select NAME VALUE".</summary>
+    public static void Select(string arg)
+    {
+        var cut = arg.LastIndexOf(' ');
+        var dropdown = cut > 0 ? Find(arg.Substring(0, cut))?.GetComponent<Dropdown>() : null;
+        if (dropdown == null)
+        {
+            Print("no dropdown " + arg);
+            return;
+        }
+        dropdown.value = int.Parse(arg.Substring(cut + 1));
+        Frame();
     }
 
     public static void Key(KeyCode key)

@@ -267,7 +267,7 @@ public class MatchJobTests : GameTest
         Player.Click("AudioButton");
         Player.Click("CameraAutoButton");
         Player.Click("ScreenAlwaysOnButton");
-        Player.Find("OrientationDropdown").GetComponent<Dropdown>().value = 2;
+        Player.Select("OrientationDropdown 2");
         Assert.False(UserSettings.IsSoundOn());
         Assert.False(UserSettings.IsCameraAutoOn());
         Assert.False(UserSettings.IsScreenAlwaysOn());   // on by default
