@@ -21,7 +21,6 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal readonly MonoBehaviour owner;
-        internal readonly IEnumerator Root;
         readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal bool done;
         int resumeFrame;
@@ -32,7 +31,6 @@ namespace UnityEngine
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
             this.owner = owner;
-            Root = routine;
             stack.Push(routine);
         }
 

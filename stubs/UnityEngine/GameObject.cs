@@ -52,8 +52,6 @@ namespace UnityEngine
         public Component AddComponent(Type type)
         {
             if (typeof(Transform).IsAssignableFrom(type)) return transformField;
-            foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
-                if (GetComponent(r.m_Type0) == null) AddComponent(r.m_Type0);
             var c = Attach((Component)Activator.CreateInstance(type, true));
             EngineHost.Refresh(this, false);
             return c;
@@ -85,7 +83,6 @@ namespace UnityEngine
             EngineHost.objects.FirstOrDefault(g => !g.destroyed && g.name == name && g.activeInHierarchy);
         public static GameObject[] FindGameObjectsWithTag(string tag) =>
             EngineHost.objects.Where(g => !g.destroyed && g.tagField == tag && g.activeInHierarchy).ToArray();
-        public static GameObject FindWithTag(string tag) => FindGameObjectsWithTag(tag).FirstOrDefault();
     }
 
     public class Component : Object
@@ -113,7 +110,6 @@ namespace UnityEngine
             get => m_Enabled;
             set { if (m_Enabled == value) return; m_Enabled = value; if (go != null) EngineHost.Refresh(go, false); }
         }
-        public bool isActiveAndEnabled => m_Enabled && go != null && go.activeInHierarchy;
     }
 
     public class MonoBehaviour : Behaviour
@@ -134,13 +130,5 @@ namespace UnityEngine
             return co;
         }
         public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (var co in EngineHost.coroutines) if (co.owner == this && co.Root == routine) co.done = true;
-        }
-        public void StopAllCoroutines()
-        {
-            foreach (var co in EngineHost.coroutines) if (co.owner == this) co.done = true;
-        }
     }
 }

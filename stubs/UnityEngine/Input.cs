@@ -49,7 +49,6 @@ namespace UnityEngine
 
         public static bool GetKey(KeyCode key) => held.Contains(key);
         public static bool GetKeyDown(KeyCode key) => held.Contains(key) && !last.Contains(key);
-        public static bool GetKeyUp(KeyCode key) => !held.Contains(key) && last.Contains(key);
         public static bool GetMouseButton(int button) => button == 0 && mouseHeld;
         public static bool GetMouseButtonDown(int button) => button == 0 && mouseHeld && !mouseLast;
         public static bool GetMouseButtonUp(int button) => button == 0 && !mouseHeld && mouseLast;

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine, written for this project: the base Object (identity, destroy,
-// instantiate by deep copy, find by type) and the attributes that the scripts use.
+// instantiate by deep copy, find by type).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -41,16 +41,12 @@ namespace UnityEngine
         }
 
         // ---- Instantiate: deep copy of a GameObject tree (or of the tree holding a component).
-        public static Object Instantiate(Object original) => Clone(original, null, false, null);
-        public static Object Instantiate(Object original, Transform parent) => Clone(original, parent, true, null);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) =>
-            Clone(original, null, false, (position, rotation));
-        public static T Instantiate<T>(T original) where T : Object => (T)Clone(original, null, false, null);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Clone(original, parent, true, null);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object =>
-            (T)Clone(original, null, false, (position, rotation));
+        public static Object Instantiate(Object original) => Clone(original, null, false);
+        public static Object Instantiate(Object original, Transform parent) => Clone(original, parent, true);
+        public static T Instantiate<T>(T original) where T : Object => (T)Clone(original, null, false);
+        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Clone(original, parent, true);
 
-        static Object Clone(Object original, Transform parent, bool hasParent, (Vector3 pos, Quaternion rot)? at)
+        static Object Clone(Object original, Transform parent, bool hasParent)
         {
             if (IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");
             var root = original as GameObject ?? (original as Component)?.gameObject;
@@ -67,8 +63,8 @@ namespace UnityEngine
                 if (hasParent) copy.transform.SetParent(parent, false);
                 else
                 {
-                    copy.transform.position = at?.pos ?? root.transform.position;
-                    copy.transform.rotation = at?.rot ?? root.transform.rotation;
+                    copy.transform.position = root.transform.position;
+                    copy.transform.rotation = root.transform.rotation;
                 }
             }
             finally { EngineHost.loading = wasLoading; }
@@ -93,8 +89,8 @@ namespace UnityEngine
         static readonly Assembly engineAssembly = typeof(Object).Assembly;
 
         // The fields that the engine serializes: for this stand-in's own types all their state (minus
-        // bookkeeping marked [NonSerialized]); for the scripts' types the public and [SerializeField]
-        // instance fields that are not readonly or [NonSerialized].
+        // bookkeeping marked [NonSerialized]); for the scripts' types the public instance fields that
+        // are not readonly or [NonSerialized].
         static List<FieldInfo> SerializedFields(Type type)
         {
             if (fieldCache.TryGetValue(type, out var list)) return list;
@@ -103,7 +99,7 @@ namespace UnityEngine
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     if (f.IsDefined(typeof(NonSerializedAttribute), false) || IsEvent(f.FieldType)) continue;
-                    if (t.Assembly == engineAssembly || (!f.IsInitOnly && (f.IsPublic || f.IsDefined(typeof(SerializeField)))))
+                    if (t.Assembly == engineAssembly || (!f.IsInitOnly && f.IsPublic))
                         list.Add(f);
                 }
             fieldCache[type] = list;
@@ -179,19 +175,5 @@ namespace UnityEngine
             found.CopyTo(result);
             return result;
         }
-    }
-
-    // ---- Attributes (the engine's editor reads them; here only SerializeField matters, for copies).
-    [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class DisallowMultipleComponent : Attribute { }
-    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
-    public sealed class RequireComponent : Attribute
-    {
-        public readonly Type m_Type0;
-        public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
     }
 }

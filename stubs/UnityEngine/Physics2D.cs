@@ -69,7 +69,6 @@ namespace UnityEngine
     public class Collision2D
     {
         public Collider2D collider { get; internal set; }
-        public Collider2D otherCollider { get; internal set; }
         public Rigidbody2D rigidbody => collider.attachedRigidbody;
         public GameObject gameObject => collider.gameObject;
         public Transform transform => collider.transform;
@@ -165,7 +164,7 @@ namespace UnityEngine
         // ones too, as the engine does.
         static void Deliver(Collider2D self, Collider2D other, bool trigger, string message)
         {
-            object arg = trigger ? other : new Collision2D { collider = other, otherCollider = self };
+            object arg = trigger ? other : new Collision2D { collider = other };
             var targets = new List<GameObject> { self.gameObject };
             var rb = self.attachedRigidbody;
             if (rb != null && rb.gameObject != self.gameObject) targets.Add(rb.gameObject);

@@ -13,7 +13,6 @@ namespace UnityEngine.Events
     {
         private readonly List<UnityAction> listeners = new List<UnityAction>();
         public void AddListener(UnityAction call) { if (call != null) listeners.Add(call); }
-        public void RemoveListener(UnityAction call) => listeners.Remove(call);
         public void RemoveAllListeners() => listeners.Clear();
         // Listeners added or removed while invoking take effect from the next Invoke.
         public void Invoke() { foreach (var l in listeners.ToArray()) l(); }
@@ -23,7 +22,6 @@ namespace UnityEngine.Events
     {
         private readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
         public void AddListener(UnityAction<T0> call) { if (call != null) listeners.Add(call); }
-        public void RemoveListener(UnityAction<T0> call) => listeners.Remove(call);
         public void RemoveAllListeners() => listeners.Clear();
         public void Invoke(T0 arg0) { foreach (var l in listeners.ToArray()) l(arg0); }
     }
@@ -112,7 +110,6 @@ namespace UnityEngine.UI
     public class GridLayoutGroup : LayoutGroup
     {
         public Vector2 cellSize = new Vector2(100, 100);
-        public Vector2 spacing = Vector2.zero;
     }
 
     public static class LayoutRebuilder
