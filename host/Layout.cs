@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
@@ -67,16 +66,14 @@ public static partial class Layout
         return b;
     }
 
-    /// <summary>Sets a field as the editor's inspector would, private serialized ones too.</summary>
-    public static void Set(object target, string field, object value)
+    /// <summary>Registers the dialog prefab "Prefabs/Dialogs/NAME": a root named NAME that build fills.</summary>
+    public static void Dialog(string name, Action<GameObject> build)
     {
-        for (var t = target.GetType(); t != null; t = t.BaseType)
+        EngineHost.RegisterPrefab("Prefabs/Dialogs/" + name, () =>
         {
-            var f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-            if (f == null) continue;
-            f.SetValue(target, value);
-            return;
-        }
-        throw new MissingFieldException(target.GetType().Name, field);
+            var root = Obj(name);
+            build(root);
+            return root;
+        });
     }
 }

@@ -7,8 +7,6 @@ public static partial class Layout
     {
         void Texts(GameObject parent, params string[] names) { foreach (var n in names) Label(n, parent); }
         void Images(GameObject parent, params string[] names) { foreach (var n in names) Img(n, parent); }
-        void Dialog(string name, System.Action<GameObject> build) =>
-            EngineHost.RegisterPrefab("Prefabs/Dialogs/" + name, () => { var root = Obj(name); build(root); return root; });
         // A fighter card as FighterInfo.FillLayout fills it; buttons [0] info, [1] buy (with its CostTint)
         GameObject FighterItem(string name, GameObject parent, bool buy)
         {

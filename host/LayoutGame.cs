@@ -75,7 +75,7 @@ public static partial class Layout
             for (var i = 0; i < columns * 2; i++)
                 Pair("Mid" + (i + 1), (i % columns - (columns - 1) / 2f) * 0.8f, i < columns ? -1.0f : -1.7f);
         }
-        void Waypoint(string name, float x, float y, int lane) => Add<Waypoint>(Obj(name, null, x, y), w => Set(w, "lane", lane));
+        void Waypoint(string name, float x, float y, int lane) => Add<Waypoint>(Obj(name, null, x, y), w => w.lane = lane);
         void Side(string name, float x, int lane)
         {
             Pair(name + "1", x, -1.0f, lane, false);
@@ -100,7 +100,7 @@ public static partial class Layout
             var slots = Obj("UpgradeSlots", go, 0, -0.4f);
             for (var i = 0; i < 4; i++) Add<SpriteRenderer>(Obj("Slot" + i, slots, -0.3f + 0.2f * i, 0));
             Add<SpriteRenderer>(Obj("Skillbar", go, -0.5f, 0.35f));
-            Add<DefenseTower>(go, t => { Set(t, "team", team); Set(t, "lane", lane); });
+            Add<DefenseTower>(go, t => { t.team = team; t.lane = lane; });
             return go;
         }
         void Fog(string name, float x, float y)

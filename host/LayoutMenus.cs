@@ -52,7 +52,7 @@ public static partial class Layout
             Label("LockedCostText", buy, "100");
             return root;
         });
-        MenuDialog("CreditsDialog", d =>
+        Dialog("CreditsDialog", d =>
         {
             Label("CreditsText", d, "Credits");
             Label("VersionText", d);
@@ -60,29 +60,29 @@ public static partial class Layout
             Btn("FeedbackButton", d, null, "Feedback");
             Btn("CreditsCloseButton", d, null, "Close");
         });
-        MenuDialog("InfoDialog", d =>
+        Dialog("InfoDialog", d =>
         {
             Label("InfoText", d, "Build units on your platoos, fight rounds and defeat the enemy hero.");
             Btn("InfoDialogCloseButton", d, null, "Close");
         });
-        MenuDialog("WelcomeBackDialog", d =>
+        Dialog("WelcomeBackDialog", d =>
         {
             Label("WelcomeBackText", d, "Welcome back! +50 coins");
             Btn("WelcomeBackCloseButton", d, null, "Close");
         });
-        MenuDialog("UnlockSkillSlotDialog", d =>
+        Dialog("UnlockSkillSlotDialog", d =>
         {
             Label("UnlockSkillDescriptionText", d);
             Btn("UnlockSkillSlotButton", d, null, "Unlock");
             Btn("UnlockSkillSlotCloseButton", d, null, "Close");
         });
-        MenuDialog("UnlockFigtherDialog", d =>
+        Dialog("UnlockFigtherDialog", d =>
         {
             Label("UnlockFigtherText", d);
             Btn("UnlockButton", d, null, "Unlock");
             Btn("UnlockFighterCloseButton", d, null, "Close");
         });
-        MenuDialog("UnlockUpgradeDialog", d =>
+        Dialog("UnlockUpgradeDialog", d =>
         {
             Label("UpgradeDescriptionText", d);
             Btn("UnlockUpgradeButton", d, null, "Buy");
@@ -90,7 +90,7 @@ public static partial class Layout
         });
 
         // Level map dialog
-        MenuDialog("LevelDialog", d =>
+        Dialog("LevelDialog", d =>
         {
             Label("LevelDialogTitle", d);
             Img("HeroImage", d);
@@ -250,16 +250,5 @@ public static partial class Layout
         var grid = Obj(name, parent);
         Add<GridLayoutGroup>(grid);
         return grid;
-    }
-
-    private static void MenuDialog(string name, Action<GameObject> build)
-    {
-        EngineHost.RegisterPrefab("Prefabs/Dialogs/" + name, () =>
-        {
-            var root = Obj(name);
-            Add<Canvas>(root, c => c.scaleFactor = 1);
-            build(root);
-            return root;
-        });
     }
 }
