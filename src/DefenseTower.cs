@@ -303,10 +303,6 @@ public class DefenseTower : Unit
 		arrowHitMultiplier = 0f;
 		lightningHitMultiplier = 0;
 		maxHealth = 350;
-		if (i.type.Equals(UpgradeType.DefenseHealth1)) {
-			// Heal runs before maxHealth is recomputed below.
-			Heal(i.value);
-		}
 		foreach (UpgradeType ut in upgrades) {
 			UpgradeInfo ui = UpgradeInfo.GetUpgradeInfo(ut);
 			if (ut.Equals(UpgradeType.DefenseArrowHit1)) {
@@ -325,6 +321,9 @@ public class DefenseTower : Unit
 				damage += ui.value;
 				armor += ui.value;
 			}
+		}
+		if (i.type.Equals(UpgradeType.DefenseHealth1)) {
+			Heal(i.value);
 		}
 		// Icon slots are the children of child 1, filled in list order. Upgrades beyond the number
 		// of slots get no icon.

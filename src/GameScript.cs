@@ -753,11 +753,11 @@ public class GameScript : MonoBehaviour
                 GameObject.Find("DefenseTowerEnemy3").GetComponent<DefenseTower>()
                     .AddUpgrade(UpgradeInfo.GetUpgradeInfo(UpgradeType.DefenseLightningHit1));
                 GameObject.Find("DefenseTowerEnemy3").GetComponent<DefenseTower>()
-                    .AddUpgrade(UpgradeInfo.GetUpgradeInfo(UpgradeType.ArrowHit1));
+                    .AddUpgrade(UpgradeInfo.GetUpgradeInfo(UpgradeType.DefenseArrowHit1));
                 GameObject.Find("DefenseTowerEnemy4").GetComponent<DefenseTower>()
-                    .AddUpgrade(UpgradeInfo.GetUpgradeInfo(UpgradeType.ArrowHit1));
+                    .AddUpgrade(UpgradeInfo.GetUpgradeInfo(UpgradeType.DefenseArrowHit1));
                 GameObject.Find("DefenseTowerEnemy5").GetComponent<DefenseTower>()
-                    .AddUpgrade(UpgradeInfo.GetUpgradeInfo(UpgradeType.ArrowHit1));
+                    .AddUpgrade(UpgradeInfo.GetUpgradeInfo(UpgradeType.DefenseArrowHit1));
                 break;
             default:
                 gameObject.AddComponent<HumanEnemy>();

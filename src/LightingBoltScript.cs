@@ -68,8 +68,7 @@ public class LightingBoltScript : MonoBehaviour
 
             if(enemy.TakeDamage(trueDamage, true, owner.team))
             {
-                // A kill counts for the owner's platoon, not through IncreaseKill.
-                owner.GetComponent<Fighter>()?.platoo.IncreaseKills();
+                owner.IncreaseKill();
             }
             // Only the first segment can stun, since jumps pass false, and Heroes are never
             // stunned.

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Raises a fighter's armour by value for 3 seconds while following the target transform.
+/// Raises a fighter's armour by value for 4 seconds while following the target transform.
 /// </summary>
 public class ShieldScript : MonoBehaviour
 {
@@ -45,7 +45,7 @@ public class ShieldScript : MonoBehaviour
             figther.armor += value;        
         }
 
-        yield return new WaitForSeconds(3);
+        yield return new WaitForSeconds(4);
 
         // Armour is removed only if the fighter still exists, so a destroyed fighter is left
         // alone.

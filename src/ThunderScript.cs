@@ -29,8 +29,7 @@ public class ThunderScript : MonoBehaviour
 
     System.Collections.IEnumerator Attack()
     {
-        // Only fighters are checked, not every unit.
-        foreach (Fighter e in instances.fighters)
+        foreach (Unit e in instances.units)
         {
             if (e.team != team)
             {

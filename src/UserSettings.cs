@@ -78,12 +78,14 @@ public class UserSettings : MonoBehaviour
             if (oldSaveIndex >= 9)
                 levels.Add(Level.Human3);
             if (oldSaveIndex >= 10)
-                levels.Add(Level.Farming2);
-            if (oldSaveIndex >= 11)
                 levels.Add(Level.Spider4);
+            if (oldSaveIndex >= 11)
+                levels.Add(Level.Farming2);
             if (oldSaveIndex >= 12)
-                levels.Add(Level.Human4);
+                levels.Add(Level.Warloard2);
             if (oldSaveIndex >= 13)
+                levels.Add(Level.Human4);
+            if (oldSaveIndex >= 14)
                 levels.Add(Level.Boss2);
 
             string newLevels = "";
@@ -110,9 +112,10 @@ public class UserSettings : MonoBehaviour
     /// </summary>
     public static void SaveUnlockedLevel(LevelInfo info)
     {
-        // Unlike fighters and skills, the list is not checked for duplicates, so winning the same
-        // level twice stores it twice.
         List<Level> levels = UserSettings.GetUnlockedLevels();
+
+        if (levels.Contains(info.lvl))
+            return;
 
         levels.Add(info.lvl);
 

@@ -78,4 +78,42 @@ public class CombatTests : GameTest
         for (var i = 10; i < 30; i++) platoo.IncreaseKills();
         Assert.Equal(new[] { UpgradeType.Killer2 }, platoo.upgrades.Where(u => u >= UpgradeType.Killer1 && u <= UpgradeType.Killer3));
     }
+
+    [Fact]
+    public void HealthBoughtForAFullTowerFillsTheNewMaximum()
+    {
+        PlayLevel(Level.Boss2, "GameBoss");
+        var tower = Player.Find("DefenseTowerPlayer1").GetComponent<DefenseTower>();
+
+        tower.AddUpgrade(UpgradeInfo.GetUpgradeInfo(UpgradeType.DefenseHealth1));
+
+        Assert.Equal(450, tower.maxHealth);
+        Assert.Equal(450, tower.health);
+    }
+
+    [Fact]
+    public void ALightningKillCountsForATowerAsItsArrowsDo()
+    {
+        PlayLevel(Level.Boss2, "GameBoss");
+        var tower = Player.Find("DefenseTowerPlayer1").GetComponent<DefenseTower>();
+        var pikeman = Spawn(FighterType.Pikeman, 1, 0, 0);
+
+        LightingBoltScript.GetInstance(tower, Instances, 100, 0, 0, false, tower.transform.position, pikeman, new List<string>());
+        Player.Wait(0.5f);
+
+        Assert.Equal(1, tower.kills);
+    }
+
+    [Fact]
+    public void AShieldHoldsItsArmorForFourSeconds()
+    {
+        PlayLevel(Level.Human1);
+        var swordman = Spawn(FighterType.Swordman, 1, 2.5f, 0);   // armor 2
+
+        ShieldScript.GetInstance(3, swordman.transform, swordman);
+        Player.Wait(3.8f);
+        Assert.Equal(5, swordman.armor);
+        Player.Wait(0.4f);
+        Assert.Equal(2, swordman.armor);
+    }
 }

@@ -154,6 +154,22 @@ public class MatchRulesTests : GameTest
     }
 
     [Fact]
+    public void ThunderStrikesTowerDefenseCreepsToo()
+    {
+        UserSettings.SetSkill(0, SkillType.Thunder);
+        PlayLevel(Level.TowerDefense1, "GameTowerDefense");
+        Player.Click("FightButton");
+        Player.Wait(1);
+        var rat = Instances.towerDefenseCreeps.Single();   // health 10, armor 0
+
+        Game.heroPlayer.nextSkill[0] = 0;
+        Player.Click("SkillButton(Clone)");
+        Player.Wait(0.5f);
+
+        Assert.Equal(10 - SkillInfo.GetSkillInfo(SkillType.Thunder).GetValue(0), rat.health);
+    }
+
+    [Fact]
     public void AKilledFarmCreepPaysItsKillerOnceAndRaisesItsFarmsIncome()
     {
         PlayLevel(Level.Farming1, "GameFarming");

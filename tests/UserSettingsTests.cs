@@ -38,13 +38,13 @@ public class UserSettingsTests : GameTest
     }
 
     [Fact]
-    public void LegacyLevelIndexUnlocksTheFirstLevelsOfTheLadderOnce()
+    public void LegacyLevelIndexUnlocksTheLadderInLevelMenusOrderOnce()
     {
-        PlayerPrefs.SetInt("Level", 12);
-        var ladder = new[]
+        PlayerPrefs.SetInt("Level", 14);
+        var ladder = new[]   // LevelMenu's order
         {
-            Level.Spider1, Level.Human1, Level.Spider2, Level.Boss1, Level.Human2, Level.Farming1,
-            Level.Spider3, Level.Warloard1, Level.Human3, Level.Farming2, Level.Spider4, Level.Human4
+            Level.Spider1, Level.Human1, Level.Spider2, Level.Boss1, Level.Human2, Level.Farming1, Level.Spider3,
+            Level.Warloard1, Level.Human3, Level.Spider4, Level.Farming2, Level.Warloard2, Level.Human4, Level.Boss2
         };
 
         Assert.Equal(ladder, UserSettings.GetUnlockedLevels());
@@ -52,10 +52,11 @@ public class UserSettingsTests : GameTest
     }
 
     [Fact]
-    public void AFreshInstallUnlocksNoLevelAndKeepsAWin()
+    public void AFreshInstallUnlocksNoLevelAndKeepsAWinOnce()
     {
         Assert.Empty(UserSettings.GetUnlockedLevels());
 
+        UserSettings.SaveUnlockedLevel(LevelInfo.GetHeroInfo(Level.Human1));
         UserSettings.SaveUnlockedLevel(LevelInfo.GetHeroInfo(Level.Human1));
 
         Assert.Equal(new[] { Level.Human1 }, UserSettings.GetUnlockedLevels());
