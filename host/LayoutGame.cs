@@ -20,6 +20,17 @@ public static partial class Layout
         var middle = dota ? 2.115f : 0f;
         float Mirror(float y) => 2 * middle - y;
 
+        // Dota: the scene's towers come first, so they have started when GameScript.Start gives the enemy's their upgrades.
+        if (dota)
+        {
+            var defenses = new[] { (-3.5f, 0.3f, 4), (3.5f, 0.3f, 5), (0f, 0f, 1), (-1.7f, -2.5f, 1), (1.7f, -2.5f, 1) };
+            for (var i = 0; i < defenses.Length; i++)
+            {
+                Defense("DefenseTowerPlayer" + (i + 1), defenses[i].Item1, defenses[i].Item2, 0, defenses[i].Item3);
+                Defense("DefenseTowerEnemy" + (i + 1), defenses[i].Item1, Mirror(defenses[i].Item2), 1, defenses[i].Item3);
+            }
+        }
+
         // Camera (GameScript sits on it and moves it), instance manager, sounds
         var cam = Obj("Main Camera", null, 0, 0, "MainCamera");
         cam.transform.position = new Vector3(0, td ? 1.25f : -1.5f, -10);
@@ -184,16 +195,10 @@ public static partial class Layout
                 break;
 
             case "GameDota":
-                // Three lanes, five towers a side, two contested farms (one spawn for each team).
+                // Three lanes (the five towers a side are built first), two contested farms (one spawn for each team).
                 Mids(3);
                 Side("Left", -3.5f, 4);
                 Side("Right", 3.5f, 5);
-                var defenses = new[] { (-3.5f, 0.3f, 4), (3.5f, 0.3f, 5), (0f, 0f, 1), (-1.7f, -2.5f, 1), (1.7f, -2.5f, 1) };
-                for (var i = 0; i < defenses.Length; i++)
-                {
-                    Defense("DefenseTowerPlayer" + (i + 1), defenses[i].Item1, defenses[i].Item2, 0, defenses[i].Item3);
-                    Defense("DefenseTowerEnemy" + (i + 1), defenses[i].Item1, Mirror(defenses[i].Item2), 1, defenses[i].Item3);
-                }
                 Farm("Farm1", -5.2f, middle, 4, 1, 0);
                 Farm("Farm2", 5.2f, middle, 5, 1, 0);
                 Fog("Fog1", 0, middle);

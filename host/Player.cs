@@ -40,6 +40,10 @@ public static class Player
                 else Print("no key " + arg);
                 break;
             case "select": Select(arg); break;
+            case "drag":
+                var d = arg.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                Drag(float.Parse(d[0], CultureInfo.InvariantCulture), float.Parse(d[1], CultureInfo.InvariantCulture));
+                break;
             case "wait": Wait(float.Parse(arg, CultureInfo.InvariantCulture)); break;
             case "scene": OpenScene(arg); break;
             case "text": Print(arg + ": " + (TextOf(arg) ?? "(none)")); break;
@@ -65,11 +69,11 @@ public static class Player
         Frame();
     }
 
-    /// <summary>Invokes the onClick of the active button on the named object, as a touch on it would.</summary>
+    /// <summary>Invokes the onClick of the active button on the named object, as a touch on it would; a button that is not interactable, itself or through a CanvasGroup above it, is refused.</summary>
     public static bool Click(string name)
     {
         var button = Find(name)?.GetComponent<Button>();
-        if (button == null || !button.interactable)
+        if (button == null || !button.interactable || Blocked(button.transform))
         {
             Print("no button " + name);
             return false;
@@ -94,6 +98,27 @@ public static class Player
         EngineHost.SetMouse(point, false);
         Frame();
         return true;
+    }
+
+    /// <summary>Whether a CanvasGroup on the object or above it is not interactable.</summary>
+    private static bool Blocked(Transform t)
+    {
+        for (; t != null; t = t.parent)
+            if (t.GetComponent<CanvasGroup>() is CanvasGroup group && !group.interactable) return true;
+        return false;
+    }
+
+    /// <summary>Presses the mouse at the screen centre, moves it by dx, dy pixels over five frames and releases it, as a finger drags.</summary>
+    public static void Drag(float dx, float dy)
+    {
+        var start = new Vector3(Screen.width / 2f, Screen.height / 2f, 0);
+        for (var i = 0; i <= 5; i++)
+        {
+            EngineHost.SetMouse(start + new Vector3(dx * i / 5, dy * i / 5, 0), true);
+            Frame();
+        }
+        EngineHost.SetMouse(start + new Vector3(dx, dy, 0), false);
+        Frame();
     }
 
     /// <summary>Picks option VALUE of the dropdown on the named object: "select NAME VALUE".</summary>

@@ -61,6 +61,16 @@ public class LevelRulesTests : GameTest
     }
 
     [Fact]
+    public void Dota2sEnemyTowers3To5StartWithTheTowersArrowUpgrade()
+    {
+        PlayLevel(Level.Dota2, "GameDota");
+
+        foreach (var i in new[] { 3, 4, 5 })
+            Assert.Equal(UpgradeInfo.GetUpgradeInfo(UpgradeType.DefenseArrowHit1).value,
+                Player.Find("DefenseTowerEnemy" + i).GetComponent<DefenseTower>().arrowHitMultiplier);
+    }
+
+    [Fact]
     public void UpgradesStackOnEveryStatTheyRaise()
     {
         var info = FighterInfo.GetFighterInfoWithUpgrades(FighterType.Swordman, new List<UpgradeType>

@@ -56,6 +56,19 @@ public class MatchJobTests : GameTest
         Assert.Single(Game.CreepSpawns.Single().creeps);
         Assert.False(Instances.isSoundOn);
         Assert.False(Camera.main.GetComponent<AudioSource>().isPlaying);
+
+        Play(Level.Dota2, "GameDota");   // enemy towers 1-3 start with lightning
+        foreach (var name in new[] { "DefenseTowerEnemy1", "DefenseTowerEnemy2", "DefenseTowerEnemy3" })
+        {
+            var go = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefabs/Units/TankFighter"));
+            go.transform.position = Player.Find(name).transform.position + new Vector3(0, -1);
+            go.GetComponent<Fighter>().InitUnit(Instances, 0, true, FighterType.Tank, new List<UpgradeType>());
+            var bolt = false;
+            for (var t = 0f; !bolt && t < 3; t += Player.Delta, Player.Frame()) bolt = Player.Find("LightingBolt(Clone)") != null;
+            Assert.True(bolt, name);
+            UnityEngine.Object.Destroy(go);
+            Player.Wait(1);
+        }
     }
 
     [Fact]
@@ -144,7 +157,7 @@ public class MatchJobTests : GameTest
 
         FinishRound();
         Assert.Equal("You won the round +1", Player.TextOf("NotificationBox"));
-        Assert.NotNull(Player.Find("FightButton"));
+        Assert.False(Player.Click("FightButton"));   // fading in: not interactable yet
         Assert.False(Player.Find("SkillButton(Clone)").GetComponent<Button>().interactable);
 
         Player.Wait(3.5f);
@@ -322,6 +335,7 @@ public class MatchJobTests : GameTest
 
         Player.Tap("TowerSpot3");
         Player.Click("FighterItemBuyButton");   // Archer, the only tower fighter unlocked
+        Player.Wait(1.5f);                      // the fight button fades in
         Player.Click("FightButton");
         Assert.Equal("Round 1", Player.TextOf("NotificationBox"));
         Player.Wait(1);
@@ -356,25 +370,30 @@ public class MatchJobTests : GameTest
     }
 
     [Fact]
-    public void J24_Camera_ArrowsAndZoomStayInBounds_AutoCameraFollowsTheRound()
+    public void J24_Camera_DragArrowsAndZoomStayInBounds_AutoCameraFollowsTheRound()
     {
         Play(Level.Human1);
         var cam = Camera.main;
-        var from = new Vector3(100, 1800);   // a drag of 100 px to the right pans the map left
-        EngineHost.SetMouse(from, true);
-        Player.Frame();
-        EngineHost.SetMouse(from + new Vector3(100, 0), true);
-        Player.Frame();
-        EngineHost.SetMouse(from + new Vector3(100, 0), false);
-        Player.Frame();
-        Assert.Equal(-100 * 0.1f * Player.Delta, cam.transform.position.x, 3);
-
-        EngineHost.SetKey(KeyCode.RightArrow, true);
-        Player.Wait(0.5f);
-        Assert.InRange(cam.transform.position.x, 0.5f, 1.0f);
-        Player.Wait(3);
-        EngineHost.SetKey(KeyCode.RightArrow, false);
+        Player.Drag(100, 0);   // the finger's touch and the mouse both pan: the map follows the finger
+        Assert.Equal(-2 * 100 * 0.1f * Player.Delta, cam.transform.position.x, 3);
+        Player.Drag(-1000, 0);
         Assert.Equal(5 - 2.5f * 1080 / 1920, cam.transform.position.x, 3);
+
+        Player.Tap("Mid1");                                   // a tap opens the fighters dialog,
+        Player.Key(KeyCode.Escape);
+        Player.Wait(0.3f);
+        cam.transform.position = new Vector3(-0.8f, 0.6f, -10);
+        Player.Drag(0, 220);                                  // a drag that ends on the same platoo does not
+        var end = cam.ScreenToWorldPoint(new Vector3(Screen.width / 2f, Screen.height / 2f + 220));
+        Assert.Equal("Mid1", Physics2D.Raycast(end, Vector2.zero).transform.name);
+        Assert.Null(Player.Find("FightersDialog(Clone)"));
+
+        EngineHost.SetKey(KeyCode.LeftArrow, true);
+        Player.Wait(0.5f);
+        Assert.InRange(cam.transform.position.x, -2.3f, -1.8f);
+        Player.Wait(3);
+        EngineHost.SetKey(KeyCode.LeftArrow, false);
+        Assert.Equal(-5 + 2.5f * 1080 / 1920, cam.transform.position.x, 3);
 
         EngineHost.SetKey(KeyCode.Period, true);
         Player.Wait(3);
@@ -382,10 +401,21 @@ public class MatchJobTests : GameTest
         Assert.Equal(4.5f, cam.orthographicSize, 3);
         Assert.Equal(-5 + 4.5f, cam.transform.position.y, 3);
 
+        EngineHost.SetKey(KeyCode.Comma, true);
+        EngineHost.SetKey(KeyCode.DownArrow, true);
+        Player.Wait(4);
+        EngineHost.SetKey(KeyCode.Comma, false);
+        EngineHost.SetKey(KeyCode.DownArrow, false);
+        Assert.Equal((1.5f, -5 + 1.5f), (cam.orthographicSize, cam.transform.position.y));
+
         Buy("Mid1", 1);
         Player.Click("FightButton");
-        Player.Wait(3);
-        Assert.InRange(cam.transform.position.y, -0.1f, 0.1f);
+        Player.Wait(0.6f);                 // the auto camera heads for the middle of the field,
+        Player.Tap("Fog1");                // until a touch stops it
+        var stopped = cam.transform.position.y;
+        Player.Wait(2.4f);
+        Assert.InRange(stopped, -1.5f, -0.5f);
+        Assert.Equal(stopped, cam.transform.position.y);
     }
 
     [Fact]

@@ -130,6 +130,7 @@ public class MatchRulesTests : GameTest
         PlayLevel(level, "GameTowerDefense");
         var lives = Game.Lifes;
 
+        Player.Wait(1.5f);   // the fight button fades in
         Player.Click("FightButton");
         while (Game.Lifes == lives && Time.timeSinceLevelLoad < 60) Player.Frame();
 
@@ -142,6 +143,7 @@ public class MatchRulesTests : GameTest
     {
         UserSettings.SetSkill(0, SkillType.Skelotons);
         PlayLevel(Level.TowerDefense1, "GameTowerDefense");
+        Player.Wait(1.5f);   // the fight button fades in
         Player.Click("FightButton");
         Player.Wait(1);                                    // the first rat leaves the spawn
         var rat = Instances.towerDefenseCreeps.Single();   // health 10, armor 0
@@ -158,6 +160,7 @@ public class MatchRulesTests : GameTest
     {
         UserSettings.SetSkill(0, SkillType.Thunder);
         PlayLevel(Level.TowerDefense1, "GameTowerDefense");
+        Player.Wait(1.5f);   // the fight button fades in
         Player.Click("FightButton");
         Player.Wait(1);
         var rat = Instances.towerDefenseCreeps.Single();   // health 10, armor 0

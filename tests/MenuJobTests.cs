@@ -74,6 +74,7 @@ public class MenuJobTests : GameTest
         Assert.Equal(new[] { SpecialHeroUpgradeInfo.SpecialHeroUpgrade.WarWolf }, UserSettings.GetUnlockedSpecialUpgrades());
         Assert.Equal("War Wolf", Player.TextOf("UpgradeTitle#1"));
         Assert.False(Player.Click("SpecialBuyButton#1"));   // owned: no buy button left
+        Assert.Equal(Color.white, Player.Find("SpecialBuyButton#1").GetComponent<Image>().color);   // nor a cost tint to colour it
     }
 
     [Fact]
@@ -182,6 +183,14 @@ public class MenuJobTests : GameTest
         Player.Key(KeyCode.Escape);                      // closes the dialog, stays on the map
         Assert.Null(Player.Find("LevelDialog(Clone)"));
         Assert.Equal("LevelMapScene", Scene);
+
+        var cam = Camera.main.transform;
+        var x = cam.position.x;
+        Player.Drag(-100, 0);                            // the finger's touch and the mouse both pan: 2 x 100 px x 0.1 x 0.05 s
+        Assert.Equal(x + 1, cam.position.x, 3);
+        Player.Drag(-1000, -2000);                       // stops at the map's top right corner
+        Assert.Equal((6 - 2f, 12.5f - 1920 / 1080f * 2), (cam.position.x, cam.position.y));
+        Assert.Null(Player.Find("LevelDialog(Clone)"));
 
         Player.Wait(0.3f);
         Player.Tap("Boss1");

@@ -129,15 +129,21 @@ namespace UnityEngine
                 Resume(false);
                 Physics2D.Simulate();
                 RunStarts();
+                DestroyPending();   // the frame's destroyed objects are gone before its end-of-frame resumes
                 Resume(true);
-                for (int i = 0; i < timedDestroy.Count; i++)
-                    if (timedDestroy[i].time <= Time.now + 1e-6) { pendingDestroy.Add(timedDestroy[i].obj); timedDestroy.RemoveAt(i--); }
-                for (int i = 0; i < pendingDestroy.Count; i++) DestroyNow(pendingDestroy[i]);
-                pendingDestroy.Clear();
+                DestroyPending();
                 Compact();
             }
             finally { inStep = false; }
             if (pendingScene != null) LoadScene(pendingScene);
+        }
+
+        static void DestroyPending()
+        {
+            for (int i = 0; i < timedDestroy.Count; i++)
+                if (timedDestroy[i].time <= Time.now + 1e-6) { pendingDestroy.Add(timedDestroy[i].obj); timedDestroy.RemoveAt(i--); }
+            for (int i = 0; i < pendingDestroy.Count; i++) DestroyNow(pendingDestroy[i]);
+            pendingDestroy.Clear();
         }
 
         static bool Live(MonoBehaviour b) => b.awoken && !b.destroyed && b.enabled && b.gameObject.activeInHierarchy;

@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine, written for this project: Time and Input. Both are advanced by
 // EngineHost.Step; input is the state the host set (keys and mouse), with Down/Up transitions worked
-// out at the start of each frame.
+// out at the start of each frame. While the mouse is down (and in the frame it is released) one
+// touch is reported at its point, as a phone reports the finger that also drives the mouse.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -39,13 +40,13 @@ namespace UnityEngine
         static HashSet<KeyCode> held = new HashSet<KeyCode>(), last = new HashSet<KeyCode>();
         static bool wantMouse, mouseHeld, mouseLast;
         static Vector3 wantMousePosition;
+        static Touch[] current = new Touch[0];
 
         public static bool simulateMouseWithTouches { get; set; } = true;
         public static Vector3 mousePosition { get; private set; }
-        // The host drives a mouse only; no touches are ever reported.
-        public static Touch[] touches => new Touch[0];
-        public static int touchCount => 0;
-        public static Touch GetTouch(int index) => touches[index];
+        public static Touch[] touches => (Touch[])current.Clone();
+        public static int touchCount => current.Length;
+        public static Touch GetTouch(int index) => current[index];
 
         public static bool GetKey(KeyCode key) => held.Contains(key);
         public static bool GetKeyDown(KeyCode key) => held.Contains(key) && !last.Contains(key);
@@ -63,7 +64,13 @@ namespace UnityEngine
             held.UnionWith(wanted);
             mouseLast = mouseHeld;
             mouseHeld = wantMouse;
+            var previous = mousePosition;
             mousePosition = wantMousePosition;
+            var phase = !mouseHeld ? TouchPhase.Ended : !mouseLast ? TouchPhase.Began
+                : mousePosition != previous ? TouchPhase.Moved : TouchPhase.Stationary;
+            current = mouseHeld || mouseLast
+                ? new[] { new Touch { fingerId = 0, position = mousePosition, deltaPosition = mouseLast ? mousePosition - previous : Vector3.zero, phase = phase } }
+                : new Touch[0];
         }
 
         internal static void Reset()
@@ -71,6 +78,7 @@ namespace UnityEngine
             wanted.Clear(); held.Clear(); last.Clear();
             wantMouse = mouseHeld = mouseLast = false;
             wantMousePosition = mousePosition = Vector3.zero;
+            current = new Touch[0];
         }
     }
 }
