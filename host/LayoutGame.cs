@@ -133,6 +133,14 @@ public static partial class Layout
             P("PlatooFlyFriend", 0.8f, -2.4f, 0, unit: FighterType.Gargoyle);
         }
 
+        // The enemy hero's traps (Trigger): Fire as player units cross into its half (lanes only, not the farms), the
+        // other skills (the summon sequence) on the last steps to the hero. Conquer places its own; tower defense has no halves to cross.
+        if (!td && scene != "GameConquer")
+        {
+            Add<Trigger>(Zone("TriggerFire", 0, middle + 0.3f, dota ? 7.6f : 5.2f, 0.3f), t => t.skillType = SkillType.Fire);
+            Add<Trigger>(Zone("TriggerHero", 0, (dota ? 7.23f : 2.8f) - 0.6f, 1.6f, 0.3f), t => t.skillType = SkillType.Heal);
+        }
+
         switch (scene)
         {
             case "Game":
@@ -145,8 +153,9 @@ public static partial class Layout
                 Fog("Fog2", -2.9f, -0.4f);
                 if (scene == "Game")
                 {
-                    // The three tower platoos of each side, shown by the tower gift after round 5
-                    var towers = new[] { (-1.7f, -2.5f), (1.7f, -2.5f), (2.5f, -1.5f) };
+                    // The three tower platoos of each side, shown by the tower gift after round 5: two beside the
+                    // mid lane where the fighters meet, one before the hero where the winners head.
+                    var towers = new[] { (-1.4f, -0.4f), (1.4f, -0.4f), (0f, -2.3f) };
                     for (var i = 0; i < towers.Length; i++)
                     {
                         P("Tower" + (i + 1), towers[i].Item1, towers[i].Item2, 0, tower: true, parent: towersBottom);

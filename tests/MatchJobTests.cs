@@ -169,7 +169,7 @@ public class MatchJobTests : GameTest
     }
 
     [Fact]
-    public void J15_CombatRules_AFightersKillsEarnItsPlatooTheKillerUpgrade()
+    public void J15_CombatRules_KillsEarnTheKillerUpgrade_ATowerArcherShootsInARound()
     {
         Play(Level.Human1);                 // the enemy's pikeman: 20 health, armor 1
         var mid1 = Platoo("Mid1");
@@ -181,10 +181,22 @@ public class MatchJobTests : GameTest
         Assert.Equal(10, mid1.kills);
         Assert.Contains(UpgradeType.Killer1, mid1.upgrades);
         Assert.Contains("notification: Kingsguard: Killer +1", Seen);
+
+        Game.roundCounter = 4;              // the fifth round: the tower gift follows it
+        Game.StartNextRound();
+        FinishRound();
+        Player.Click("TowerGiftTowerButton");
+        var archer = Platoo("Tower1").GetComponentInChildren<TowerUnit>();
+        Assert.NotNull(archer);
+        Game.StartNextRound();
+        var shot = false;
+        for (var t = 0f; !shot && Game.State != GameScript.GameState.Start && t < 60; t += Player.Delta, Player.Frame())
+            shot = UnityEngine.Object.FindObjectsOfType<Arrow>().Any(a => a.transform.position == archer.transform.position);
+        Assert.True(shot);
     }
 
     [Fact]
-    public void J16_HeroSkills_SkillButtonCastsByHeroLevelThenCoolsDown()
+    public void J16_HeroSkills_SkillButtonCastsByHeroLevelThenCoolsDown_EnemyFireTrap()
     {
         UserSettings.SetSkill(0, SkillType.Rat);
         Play(Level.Human1);
@@ -199,6 +211,17 @@ public class MatchJobTests : GameTest
         Assert.Equal(7, Instances.fighters.Count(f => f.Unit == FighterType.Rat && f.team == 0));
         Assert.False(button.interactable);
         Assert.InRange(Game.heroPlayer.nextSkill[0], 59, 60);
+
+        Play(Level.Spider2);                // the enemy hero's Fire trap, its cooldown run down
+        Game.heroEnemy.nextSkill[Game.heroEnemy.SkillTypes.IndexOf(SkillType.Fire)] = 0;
+        Buy("Mid1", 2);
+        Player.Wait(0.5f);
+        Player.Click("FightButton");
+        var flames = new List<Vector3>();
+        for (var t = 0f; flames.Count == 0 && t < 10; t += Player.Delta, Player.Frame())
+            flames = UnityEngine.Object.FindObjectsOfType<FlameScript>().Select(f => f.transform.position).ToList();
+        Assert.Contains(Player.Find("EnemyMid1").transform.position + new Vector3(0, 0.15f), flames);
+        Assert.True(Instances.fighters.Single(f => f.team == 0).unitTransform.position.y > 0);
     }
 
     [Fact]
