@@ -263,7 +263,8 @@ public static partial class Layout
                         p => { p.direction = m.Item3; p.oppositeDirection = m.Item4; });
                 }
                 Add<TowerDefenseEnd>(Zone("TowerDefenseEnd", 0, -4.3f, 1.0f, 0.6f));
-                var spots = new[] { (-0.6f, 3.6f), (-2.6f, 2.8f), (-0.6f, 0.6f), (0.6f, 0.6f), (2.6f, 0f), (0.8f, -0.5f), (-1.0f, -2.6f), (1.0f, -2.6f), (-1.0f, -3.8f), (1.0f, -3.8f) };
+                // Tower spots 0.7 beside the path, four of them inside its turns, where an archer (reach 1.0) sees both legs.
+                var spots = new[] { (-0.9f, 3.5f), (-2.3f, 2.8f), (-0.9f, 2.2f), (0.9f, 0.8f), (2.3f, 0f), (0.9f, -0.8f), (0.7f, -2.2f), (-0.7f, -2.7f), (-0.7f, -3.8f), (0.7f, -3.4f) };
                 for (var i = 0; i < spots.Length; i++) P("TowerSpot" + (i + 1), spots[i].Item1, spots[i].Item2, 0, tower: true);
                 break;
         }

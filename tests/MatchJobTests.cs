@@ -356,7 +356,7 @@ public class MatchJobTests : GameTest
         var ratBox = Player.Find("CreepInfoGroup").GetComponentsInChildren<CreepInfoBox>().Single(b => b.type == FighterType.Rat);
         Assert.Equal("5", ratBox.text.text);   // the first wave: five rats
 
-        Player.Tap("TowerSpot3");
+        Player.Tap("TowerSpot7");               // inside the last turn
         Player.Click("FighterItemBuyButton");   // Archer, the only tower fighter unlocked
         Player.Wait(1.5f);                      // the fight button fades in
         Player.Click("FightButton");
@@ -365,9 +365,10 @@ public class MatchJobTests : GameTest
         var rat = Instances.towerDefenseCreeps.Single();
         for (var t = 0f; rat && rat.direction == TowerDefensePath.Direction.Bottom && t < 20; t += Player.Delta) Player.Frame();
         Assert.Equal(TowerDefensePath.Direction.Right, rat.direction);
-        for (var t = 0f; ratBox.count == 5 && t < 30; t += Player.Delta) Player.Frame();
-        Assert.Equal("4", ratBox.text.text);    // the archer killed one
+        for (var t = 0f; Player.Find("FightButton") == null && t < 60; t += Player.Delta) Player.Frame();
+        Assert.Equal(5, Platoo("TowerSpot7").kills);   // the archer beside the path shot the whole wave
         Assert.Equal("10", Player.TextOf("HeartCountText"));
+        Assert.Equal("2/8", Player.TextOf("LevelCountText"));
     }
 
     [Fact]
