@@ -8,17 +8,6 @@ public class CombatTests : GameTest
 {
     private static InstanceManager Instances => Player.Find("InstanceManager").GetComponent<InstanceManager>();
 
-    /// <summary>Builds a fighter from its prefab as the skills and the undead mage do, and runs its first frame.</summary>
-    private static Fighter Spawn(FighterType type, int team, float x, float y, params UpgradeType[] upgrades)
-    {
-        var go = Object.Instantiate(Resources.Load<GameObject>("Prefabs/Units/" + FighterInfo.GetFighterInfo(type).prefabName));
-        go.transform.position = new Vector3(x, y, 0);
-        var fighter = go.GetComponent<Fighter>();
-        fighter.InitUnit(Instances, team, true, type, new List<UpgradeType>(upgrades));
-        Player.Frame();
-        return fighter;
-    }
-
     [Fact]
     public void ArmorTakesOffDamageUnlessTheHitIgnoresIt()
     {

@@ -36,6 +36,17 @@ public abstract class GameTest : IDisposable
         Open(scene);
     }
 
+    /// <summary>Builds a fighter from its prefab as the skills and the undead mage do, and runs its first frame.</summary>
+    protected static Fighter Spawn(FighterType type, int team, float x, float y, params UpgradeType[] upgrades)
+    {
+        var go = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefabs/Units/" + FighterInfo.GetFighterInfo(type).prefabName));
+        go.transform.position = new Vector3(x, y, 0);
+        var fighter = go.GetComponent<Fighter>();
+        fighter.InitUnit(Player.Find("InstanceManager").GetComponent<InstanceManager>(), team, true, type, new List<UpgradeType>(upgrades));
+        Player.Frame();
+        return fighter;
+    }
+
     public void Dispose()
     {
         EngineHost.Reset();

@@ -60,13 +60,12 @@ public class MatchJobTests : GameTest
         Play(Level.Dota2, "GameDota");   // enemy towers 1-3 start with lightning
         foreach (var name in new[] { "DefenseTowerEnemy1", "DefenseTowerEnemy2", "DefenseTowerEnemy3" })
         {
-            var go = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefabs/Units/TankFighter"));
-            go.transform.position = Player.Find(name).transform.position + new Vector3(0, -1);
-            go.GetComponent<Fighter>().InitUnit(Instances, 0, true, FighterType.Tank, new List<UpgradeType>());
+            var tower = Player.Find(name).transform.position;
+            var tank = Spawn(FighterType.Tank, 0, tower.x, tower.y - 1);
             var bolt = false;
             for (var t = 0f; !bolt && t < 3; t += Player.Delta, Player.Frame()) bolt = Player.Find("LightingBolt(Clone)") != null;
             Assert.True(bolt, name);
-            UnityEngine.Object.Destroy(go);
+            UnityEngine.Object.Destroy(tank.gameObject);
             Player.Wait(1);
         }
     }
@@ -386,9 +385,8 @@ public class MatchJobTests : GameTest
 
         var rat = Game.heroEnemy.SkillTypes.IndexOf(SkillType.Rat);
         Game.heroEnemy.nextSkill[rat] = 0;
-        var go = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefabs/Units/SwordmanFighter"));
-        go.transform.position = Player.Find("Trigger1").transform.position;
-        go.GetComponent<Fighter>().InitUnit(Instances, 0, true, FighterType.Swordman, new List<UpgradeType>());
+        var trigger = Player.Find("Trigger1").transform.position;
+        Spawn(FighterType.Swordman, 0, trigger.x, trigger.y);
         Player.Wait(0.2f);
         Assert.Equal(5, Instances.fighters.Count(f => f.Unit == FighterType.Rat && f.team == 1));
     }
