@@ -80,6 +80,9 @@ public static partial class Layout
         {
             P(name, x, y, 0, lane, mid);
             P("Enemy" + name, x, Mirror(y), 1, lane, mid);
+            // The enemy hero's Fire trap (Trigger) on each of its front-row platoos, where a player unit that steps on it
+            // stands within the reach (0.5) of the flame that Hero.Fire puts 0.15 above the platoo.
+            if (y == -1.0f) Add<Trigger>(Zone("TriggerFire", x, Mirror(y) + 0.15f, 0.7f, 0.1f), t => t.skillType = SkillType.Fire);
         }
         void Mids(int columns)
         {
@@ -133,13 +136,10 @@ public static partial class Layout
             P("PlatooFlyFriend", 0.8f, -2.4f, 0, unit: FighterType.Gargoyle);
         }
 
-        // The enemy hero's traps (Trigger): Fire as player units cross into its half (lanes only, not the farms), the
-        // other skills (the summon sequence) on the last steps to the hero. Conquer places its own; tower defense has no halves to cross.
+        // The enemy hero's other skills (Trigger: the summon sequence) on the last steps to the hero; its Fire trap sits on
+        // its platoos (Pair). Conquer places its own; tower defense's creeps only walk its path.
         if (!td && scene != "GameConquer")
-        {
-            Add<Trigger>(Zone("TriggerFire", 0, middle + 0.3f, dota ? 7.6f : 5.2f, 0.3f), t => t.skillType = SkillType.Fire);
             Add<Trigger>(Zone("TriggerHero", 0, (dota ? 7.23f : 2.8f) - 0.6f, 1.6f, 0.3f), t => t.skillType = SkillType.Heal);
-        }
 
         switch (scene)
         {
@@ -262,7 +262,8 @@ public static partial class Layout
                     Add<TowerDefensePath>(Zone("PathMarker" + (i + 1), m.Item1, m.Item2, 1.1f, 1.1f, "TowerDefenseDirection"),
                         p => { p.direction = m.Item3; p.oppositeDirection = m.Item4; });
                 }
-                Add<TowerDefenseEnd>(Zone("TowerDefenseEnd", 0, -4.3f, 1.0f, 0.6f));
+                // The exit is as wide as the last leg can be: a creep that stops to fight as it enters PathMarker4 turns at its edge (x 0.67).
+                Add<TowerDefenseEnd>(Zone("TowerDefenseEnd", 0, -4.3f, 1.4f, 0.6f));
                 // Tower spots 0.7 beside the path, four of them inside its turns, where an archer (reach 1.0) sees both legs.
                 var spots = new[] { (-0.9f, 3.5f), (-2.3f, 2.8f), (-0.9f, 2.2f), (0.9f, 0.8f), (2.3f, 0f), (0.9f, -0.8f), (0.7f, -2.2f), (-0.7f, -2.7f), (-0.7f, -3.8f), (0.7f, -3.4f) };
                 for (var i = 0; i < spots.Length; i++) P("TowerSpot" + (i + 1), spots[i].Item1, spots[i].Item2, 0, tower: true);

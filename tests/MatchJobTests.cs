@@ -216,11 +216,18 @@ public class MatchJobTests : GameTest
         Buy("Mid1", 2);
         Player.Wait(0.5f);
         Player.Click("FightButton");
+        var fighter = Instances.fighters.Single(f => f.team == 0);
+        var (health, armor) = (0f, 0f);
         var flames = new List<Vector3>();
-        for (var t = 0f; flames.Count == 0 && t < 10; t += Player.Delta, Player.Frame())
+        for (var t = 0f; flames.Count == 0 && t < 10; t += Player.Delta)
+        {
+            (health, armor) = (fighter.health, fighter.armor);
+            Player.Frame();
             flames = UnityEngine.Object.FindObjectsOfType<FlameScript>().Select(f => f.transform.position).ToList();
+        }
         Assert.Contains(Player.Find("EnemyMid1").transform.position + new Vector3(0, 0.15f), flames);
-        Assert.True(Instances.fighters.Single(f => f.team == 0).unitTransform.position.y > 0);
+        Assert.True(fighter.health < health);         // the fighter that stepped on the enemy's platoo takes the flames'
+        Assert.True(fighter.armor <= armor - 3);      // damage and their Burn
     }
 
     [Fact]
@@ -364,9 +371,12 @@ public class MatchJobTests : GameTest
         var rat = Instances.towerDefenseCreeps.Single();
         for (var t = 0f; rat && rat.direction == TowerDefensePath.Direction.Bottom && t < 20; t += Player.Delta) Player.Frame();
         Assert.Equal(TowerDefensePath.Direction.Right, rat.direction);
+        rat.unitTransform.position = new Vector3(0.66f, -3.6f);   // as if it turned at PathMarker4's edge after a fight
+        rat.direction = TowerDefensePath.Direction.Bottom;
+        Player.Wait(1);
+        Assert.Equal("9", Player.TextOf("HeartCountText"));   // it leaves through the exit
         for (var t = 0f; Player.Find("FightButton") == null && t < 60; t += Player.Delta) Player.Frame();
-        Assert.Equal(5, Platoo("TowerSpot7").kills);   // the archer beside the path shot the whole wave
-        Assert.Equal("10", Player.TextOf("HeartCountText"));
+        Assert.Equal(4, Platoo("TowerSpot7").kills);   // the archer beside the path shot the rest of the wave
         Assert.Equal("2/8", Player.TextOf("LevelCountText"));
     }
 
