@@ -38,8 +38,9 @@ public class BalistaArrowScript : MonoBehaviour
 
     private void OnTriggerEnter2D(Collider2D other)
     {
-        // Other objects are ignored; only these three tags take damage.
-        if (other.gameObject.CompareTag("Figther") || other.gameObject.CompareTag("Hero") || other.gameObject.CompareTag("Defense"))
+        // Other objects and the bolt's own side are ignored; only these three tags take damage.
+        if ((other.gameObject.CompareTag("Figther") || other.gameObject.CompareTag("Hero") || other.gameObject.CompareTag("Defense"))
+            && other.gameObject.GetComponent<Unit>().team != Team)
         {
             if (other.gameObject.CompareTag("Hero"))
             {

@@ -35,19 +35,20 @@ public class EnemyBase : MonoBehaviour
 
     /// <summary>
     /// When no empty squad is left (platoosLeftCount 0), clears the first own squad of another type
-    /// to make room, sparing the special types listed. Nothing is removed unless gold covers the
-    /// unit.
+    /// that the unit may take, sparing the special types listed. Nothing is removed unless the unit
+    /// is available and gold covers it.
     /// </summary>
     internal void BuildPlatooAndRemoveIfFull(FighterType unit, int platoosLeftCount)
     {
         FighterInfo f = FighterInfo.GetFighterInfo(unit);
-        if (Hero.gold >= f.cost)
+        if (Hero.gold >= f.cost && avaidableFigthers.Contains(unit))
         {
             if (platoosLeftCount == 0)
             {
                 foreach (Platoo platoo in instances.platoos)
                 {
-                    if (platoo.team == team && platoo.unit != unit && 
+                    if (platoo.team == team && platoo.unit != unit &&
+                        (!platoo.isTower || (unit == FighterType.Archer && Game.roundCounter > 5)) &&
                         platoo.unit != FighterType.Golem &&
                         platoo.unit != FighterType.Bat &&
                         platoo.unit != FighterType.Scorpion &&

@@ -689,6 +689,7 @@ public class Fighter : Unit {
 
     public override void Kill(int t) {
     	base.Kill(t);
+		StopAllCoroutines();
 		StartCoroutine(Die());
 	}
 

@@ -239,13 +239,10 @@ public class FighterInfo
      */
     public static FighterInfo GetFighterInfoWithUpgrades(FighterType fighterType, IEnumerable<UpgradeType> upgrades)
     {
-        // Returns the shared static instance for the type, not a copy, so the extras set below
-        // stay on that instance and are seen by every other holder of it until the next call
-        // resets them.
-        FighterInfo fighterInfo = GetFighterInfo(fighterType);
+        // A copy of the shared static instance for the type, so the extras set below stay with
+        // this caller and no other holder sees them.
+        FighterInfo fighterInfo = (FighterInfo)GetFighterInfo(fighterType).MemberwiseClone();
 
-        // Without this reset the extras from an earlier call for the same type would add up with
-        // this call's upgrades.
         fighterInfo.ResetExtras();
 
         // Each upgrade may match several of the checks below and adds its one value to each

@@ -81,6 +81,7 @@ public class GameScript : MonoBehaviour
     /// </summary>
     private float lastKill;
     private float lastWidth;
+    private float notchOffset;
     /// <summary>
     /// -1 means the match is still undecided; SetGameOver only acts while it is -1, so a second
     /// call does nothing.
@@ -215,8 +216,7 @@ public class GameScript : MonoBehaviour
             Camera.orthographicSize = Screen.height > Screen.width
                 ? orthograpicSize
                 : (float)Screen.height / Screen.width * orthograpicSize;
-            // InitNotch shifts UI by a relative offset, so each width change moves the coin box
-            // and settings button again.
+            // InitNotch moves the coin box and settings button to the offset of the current notch.
             InitNotch();
 
             // Tower defense levels give every platoo to team 0, which lets the player build on all
@@ -813,6 +813,9 @@ public class GameScript : MonoBehaviour
         const float topOffset = 0.4f;
         var notch = (Screen.height - Screen.safeArea.yMax) / GameObject.Find("Canvas").GetComponent<Canvas>().scaleFactor;
         notch *= topOffset;
+        // Only the change since the last call is applied, so repeated calls do not add up.
+        notch -= notchOffset;
+        notchOffset += notch;
 
         GameObject.Find("CoinBox").GetComponent<RectTransform>().anchoredPosition += Vector2.down * notch;
 
@@ -1239,9 +1242,9 @@ public class GameScript : MonoBehaviour
                 image.sprite = Resources.LoadAll<Sprite>("Units/items")[43];
             else if (image.name.Equals("NextHeroUpgradeProgress"))
             {
-                // Fill ratio of kills to the next threshold; a threshold of 0 divides a float by
-                // zero and gives infinity or NaN, not an exception.
+                // Fill ratio of kills to the next threshold; past the last threshold the bar is full.
                 var progress = (float)defenseTower.kills / defenseTower.GetNextHeroUpgradeKills();
+                if (defenseTower.GetNextHeroUpgradeKills() == 0) progress = 1;
                 image.transform.localScale = new Vector3(progress * 1, 1, 1);
             }
             else if (image.name.Equals("LifestealImage"))
@@ -1485,6 +1488,7 @@ public class GameScript : MonoBehaviour
             else if (image.name.Equals("NextHeroUpgradeProgress"))
             {
                 var progress = (float)platoo.kills / platoo.GetNextHeroUpgradeKills();
+                if (platoo.GetNextHeroUpgradeKills() == 0) progress = 1;
 
                 image.transform.localScale = new Vector3(progress * 1, 1, 1);
             }

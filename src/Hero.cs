@@ -105,7 +105,7 @@ public class Hero : Unit {
 
     private IEnumerator<WaitForEndOfFrame> ChangeHealthbarSprite() {
         yield return new WaitForEndOfFrame();
-        Healthbar.sprite = Resources.Load<Sprite>("UI/bar_red_top");
+        if (Healthbar) Healthbar.sprite = Resources.Load<Sprite>("UI/bar_red_top");
     }
 
     /// <summary>
@@ -386,14 +386,15 @@ public class Hero : Unit {
     private void UpdateUlties(float delta) {
         for (int i = 0; i < nextSkill.Length; i++) {
             // Cooldowns stop at the first frame they reach zero or below, so a value <= 0 means
-            // the skill is ready. Progress is drawn only for the player, since only the player has
-            // buttons.
+            // the skill is ready. Progress is drawn, and the button enabled again once the skill is
+            // ready, only for the player, since only the player has buttons.
             if (nextSkill[i] > 0) {
                 nextSkill[i] -= delta;
 
                 if (team == GameScript.PLAYER_TEAM) {
                     var progress = nextSkill[i] / nextSkillMax[i];
                     SkillButtonsProgress[i].fillAmount = progress;
+                    if (nextSkill[i] <= 0) SkillButtons2[i].interactable = true;
                 }
             }
         }

@@ -209,9 +209,17 @@ public class Platoo : MonoBehaviour
 		if (unit == FighterType.None) {
 			return;
 		}
+		if (unit == FighterType.King) {
+			Destroy (GetComponent<KingScript> ());
+		} else if (unit == FighterType.Priest) {
+			Destroy (GetComponent<WiseHeartScript> ());
+		}
 		unit = FighterType.None;
 		kills = 0;
 		upgrades.Clear ();
+		foreach (Platoo platoo in instances.platoos) {
+			platoo.UpdateAuras ();
+		}
         UpdateSkillprogressbar();
 		if (!isTower) {
 			Destroy (transform.GetChild (0).gameObject);

@@ -56,6 +56,8 @@ public class TowerDefenseCreep : Unit
     void Start()
     {
         Animator = GetComponent<Animator>();
+        foreach (AnimationClip clip in Animator.runtimeAnimatorController.animationClips)
+            if (clip.name.Contains("DieAnimation")) dieAnimationLendgth = clip.length / 0.5f;
         Healthbar = unitTransform.GetChild(0).GetComponent<SpriteRenderer>();
         SetRotation();
     }
@@ -282,7 +284,6 @@ public class TowerDefenseCreep : Unit
         // stops reaching markers or the end, and is not hit again while the death animation plays.
         GetComponent<TowerDefenseCreep>().enabled = false;
         GetComponent<Collider2D>().enabled = false;
-        // dieAnimationLendgth is never assigned, so it stays 0 and the wait lasts about one frame.
         yield return new WaitForSeconds(dieAnimationLendgth);
         CorpseScript.GetInstance(unitTransform);
         Destroy(gameObject);
@@ -320,6 +321,7 @@ public class TowerDefenseCreep : Unit
     public override void Kill(int t)
     {
         base.Kill(t);
+        StopAllCoroutines();
         // Callers that must not reward a kill set Gold to 0 before calling Kill.
         if (Gold > 0)
         {

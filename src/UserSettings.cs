@@ -409,15 +409,16 @@ public class UserSettings : MonoBehaviour
     /// </summary>
     public static bool CheckLastVisit()
     {
-        // Only the day of the month is compared. A visit on the 5th of a later month counts as the
-        // same day, and a first launch defaults to today and returns false.
-        if (PlayerPrefs.GetInt("LastOpenDay", DateTime.Now.Day) != DateTime.Now.Day)  {
-            PlayerPrefs.SetInt("LastOpenDay", DateTime.Now.Day);
+        // Days are counted from 1 January of year 1, so a visit in a later month or year is a new
+        // day. A first launch defaults to today and returns false.
+        var today = (int)(DateTime.Now.Ticks / TimeSpan.TicksPerDay);
+        if (PlayerPrefs.GetInt("LastOpenDay", today) != today)  {
+            PlayerPrefs.SetInt("LastOpenDay", today);
             PlayerPrefs.Save();
             return true;
         }
         // The day is rewritten on every call, so only the first call on a new day returns true.
-        PlayerPrefs.SetInt("LastOpenDay", DateTime.Now.Day);
+        PlayerPrefs.SetInt("LastOpenDay", today);
         PlayerPrefs.Save();
         return false;
     }

@@ -54,6 +54,37 @@ public class CombatTests : GameTest
     }
 
     [Fact]
+    public void AFighterKilledMidSwingNeitherHitsNorWalksOn()
+    {
+        PlayLevel(Level.Human1);
+        var swordman = Spawn(FighterType.Swordman, 0, 2.5f, -0.5f);
+        var tank = Spawn(FighterType.Tank, 1, 2.5f, -0.2f);
+        var animator = swordman.GetComponent<Animator>();
+        while (animator.lastTrigger != Misc.AnimatorUtils.ID_FIGHT && Time.timeSinceLevelLoad < 10) Player.Frame();
+
+        swordman.TakeDamage(100, true, 1);   // killed while its swing winds up
+        var health = tank.health;
+        Player.Wait(1);
+
+        Assert.Equal(health, tank.health);
+        Assert.Equal(Misc.AnimatorUtils.ID_DIE, animator.lastTrigger);
+    }
+
+    [Fact]
+    public void ABalistaBoltFliesThroughItsOwnSide()
+    {
+        PlayLevel(Level.Boss2, "GameBoss");
+        var tower = Player.Find("DefenseTowerPlayer1").GetComponent<DefenseTower>();
+        var balista = Spawn(FighterType.Balista, 0, tower.transform.position.x, tower.transform.position.y - 0.6f);
+        var pikeman = Spawn(FighterType.Pikeman, 1, tower.transform.position.x, tower.transform.position.y + 0.6f);   // health 20, armor 1
+
+        BalistaArrowScript.GetInstance(balista, pikeman, 9);   // the bolt passes the player's own tower
+        Player.Wait(0.5f);
+
+        Assert.Equal(20 - 8, pikeman.health);
+    }
+
+    [Fact]
     public void KillsRaiseThePlatoosKillerRank()
     {
         PlayLevel(Level.Human1);

@@ -91,11 +91,12 @@ public class LevelRulesTests : GameTest
     [Fact]
     public void AFreshCallAfterAnUpgradedOneIsNotUpgraded()
     {
-        FighterInfo.GetFighterInfoWithUpgrades(FighterType.Tank, new List<UpgradeType> { UpgradeType.Maze1, UpgradeType.Armor3, UpgradeType.Killer1 });
+        var upgraded = FighterInfo.GetFighterInfoWithUpgrades(FighterType.Tank, new List<UpgradeType> { UpgradeType.Armor3 });
 
         var info = FighterInfo.GetFighterInfoWithUpgrades(FighterType.Tank, new List<UpgradeType>());
 
         Assert.Equal((3f, 3f, 55f, 0f), (info.GetDamage(), info.GetArmor(), info.GetHealth(), info.GetLifesteal()));
+        Assert.Equal(6f, upgraded.GetArmor());   // the earlier holder keeps its own upgrades
     }
 
     [Fact]

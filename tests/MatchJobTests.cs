@@ -120,6 +120,15 @@ public class MatchJobTests : GameTest
         Player.Click("DestroyFighterYesButton");
         Assert.Equal(FighterType.None, Platoo("Mid1").unit);
         Assert.Null(Player.Find("FighterUpgradeDialog(Clone)"));
+
+        Platoo("Mid2").SetUnit(FighterType.Swordman);
+        Platoo("Mid3").SetUnit(FighterType.King);
+        Assert.Contains(UpgradeType.GoldenSword, Platoo("Mid2").upgrades);
+        Player.Wait(0.3f);   // taps are ignored just after a dialog closes
+        Player.Tap("Mid3");
+        Player.Click("DestroyButton");
+        Player.Click("DestroyFighterYesButton");
+        Assert.DoesNotContain(UpgradeType.GoldenSword, Platoo("Mid2").upgrades);   // the king's aura goes with him
     }
 
     [Fact]
@@ -210,6 +219,9 @@ public class MatchJobTests : GameTest
         Assert.Equal(7, Instances.fighters.Count(f => f.Unit == FighterType.Rat && f.team == 0));
         Assert.False(button.interactable);
         Assert.InRange(Game.heroPlayer.nextSkill[0], 59, 60);
+        Game.heroPlayer.nextSkill[0] = 0.01f;
+        Player.Frame();
+        Assert.True(button.interactable);   // usable again once the cooldown runs out
 
         Play(Level.Spider2);                // the enemy hero's Fire trap, its cooldown run down
         Game.heroEnemy.nextSkill[Game.heroEnemy.SkillTypes.IndexOf(SkillType.Fire)] = 0;

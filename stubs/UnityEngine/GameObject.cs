@@ -130,5 +130,6 @@ namespace UnityEngine
             return co;
         }
         public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
+        public void StopAllCoroutines() { foreach (var co in EngineHost.coroutines) if (co.owner == this) co.done = true; }
     }
 }
