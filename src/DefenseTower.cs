@@ -287,7 +287,7 @@ public class DefenseTower : Unit
 	// Do not spawn artifact skill for midlane in these levels
 	private static bool SpawnSkillMidLane()
 	{
-		LevelInfo info = LevelInfo.GetHeroInfo(UserSettings.GetEnemy());
+		LevelInfo info = LevelInfo.GetLevelInfo(UserSettings.GetEnemy());
 		return !info.IsFarmingLevel() && !info.IsWarlordLevel();
 	}
 	

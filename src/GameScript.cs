@@ -150,7 +150,7 @@ public class GameScript : MonoBehaviour
 
         // init hero and scene
         var level = UserSettings.GetEnemy();
-        LevelInfo = LevelInfo.GetHeroInfo(level);
+        LevelInfo = LevelInfo.GetLevelInfo(level);
         // A player on team 1 sees the map rotated 180 degrees so their side is always at the
         // bottom.
         Camera.transform.rotation = Quaternion.Euler(0, 0, (PLAYER_TEAM == 0) ? 0 : 180);

@@ -74,7 +74,7 @@ public class LevelInfo
 		return lvl == Level.Dota1 || lvl == Level.Dota2;
 	}
 
-	public static LevelInfo GetHeroInfo(Level type){
+	public static LevelInfo GetLevelInfo(Level type){
 		switch (type) {
 		case Level.Spider1:
 			return new LevelInfo (0, HeroMenu.Hero.Gnu, type, 100, 800, 8, 1, new FighterType[]{FighterType.Spider}, new SkillType[]{ SkillType.Heal }, SkillType.Heal, FighterType.Healer);

@@ -42,7 +42,7 @@ public class LevelMenu : MonoBehaviour
             // A stage is unlocked when its list position is at most the saved current level, so
             // the list order must match the level numbering.
             if(currentLevel >= i) {
-                LevelInfo levelInfo = LevelInfo.GetHeroInfo(lvl);
+                LevelInfo levelInfo = LevelInfo.GetLevelInfo(lvl);
                 HeroInfo heroInfo = HeroInfo.GetHeroInfo(levelInfo.type);
 
                 GameObject go = GameObject.Instantiate(LevelButton);

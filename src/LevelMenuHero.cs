@@ -47,7 +47,7 @@ public class LevelMenuHero : MonoBehaviour
         }
 
 
-        info = LevelInfo.GetHeroInfo(type);
+        info = LevelInfo.GetLevelInfo(type);
 
         foreach (var sprite in GetComponentsInChildren<SpriteRenderer>())
         {

@@ -175,7 +175,7 @@ public class LevelMenuMap : MonoBehaviour
     /// </summary>
     private void ShowLevelDialog(LevelMenuHero hero)
     {
-        var info = LevelInfo.GetHeroInfo(hero.type);
+        var info = LevelInfo.GetLevelInfo(hero.type);
         var hi = HeroInfo.GetHeroInfo(info.type);
         levelDialog = Instantiate(Resources.Load("Prefabs/Dialogs/LevelDialog")) as GameObject;
         GameObject.Find("HeroImage").GetComponent<Image>().sprite = Resources.LoadAll<Sprite>("Units/" + hi.image)[0];

@@ -32,7 +32,7 @@ public abstract class GameTest : IDisposable
     /// <summary>Saves the level a match plays, as the level map's Fight button does.</summary>
     protected static void PlayLevel(Level level, string scene = "Game")
     {
-        UserSettings.SetEnemy(LevelInfo.GetHeroInfo(level));
+        UserSettings.SetEnemy(LevelInfo.GetLevelInfo(level));
         Open(scene);
     }
 

@@ -18,25 +18,25 @@ public class LevelRulesTests : GameTest
     [InlineData(Level.Human4, "Human")]
     public void EachLevelKindHasItsTitle(Level level, string title)
     {
-        Assert.Equal(title, LevelInfo.GetHeroInfo(level).GetTitle());
+        Assert.Equal(title, LevelInfo.GetLevelInfo(level).GetTitle());
     }
 
     [Fact]
     public void Spider1IsTheTutorialUntilTheHealerIsUnlocked()
     {
-        Assert.True(LevelInfo.GetHeroInfo(Level.Spider1).IsTutorial());
-        Assert.False(LevelInfo.GetHeroInfo(Level.Spider2).IsTutorial());
+        Assert.True(LevelInfo.GetLevelInfo(Level.Spider1).IsTutorial());
+        Assert.False(LevelInfo.GetLevelInfo(Level.Spider2).IsTutorial());
 
         UserSettings.SaveUnlockFighter(FighterType.Healer);
 
-        Assert.False(LevelInfo.GetHeroInfo(Level.Spider1).IsTutorial());
+        Assert.False(LevelInfo.GetLevelInfo(Level.Spider1).IsTutorial());
     }
 
     [Fact]
     public void TowerDefenseTrophyAsksForLivesAndOthersForAllRounds()
     {
-        Assert.Equal("Win with at least 2 Lifes left", LevelInfo.GetHeroInfo(Level.TowerDefense2).GetTrophyRequirements());
-        Assert.Equal("Win all rounds", LevelInfo.GetHeroInfo(Level.Confrontation2).GetTrophyRequirements());
+        Assert.Equal("Win with at least 2 Lifes left", LevelInfo.GetLevelInfo(Level.TowerDefense2).GetTrophyRequirements());
+        Assert.Equal("Win all rounds", LevelInfo.GetLevelInfo(Level.Confrontation2).GetTrophyRequirements());
     }
 
     /// <summary>Holding the arrow keys moves the match camera until the level's bounds stop it.</summary>
@@ -103,7 +103,7 @@ public class LevelRulesTests : GameTest
     public void TheLevelListShowsATrophyByTheLevelsIdNotItsPlace()
     {
         PlayerPrefs.SetInt("Level", 4);   // the legacy progress: the first five stages, Human2 the fifth
-        UserSettings.SetPerfectUnlocked(LevelInfo.GetHeroInfo(Level.Human2).id);
+        UserSettings.SetPerfectUnlocked(LevelInfo.GetLevelInfo(Level.Human2).id);
 
         Open("LevelMenuScene");
 

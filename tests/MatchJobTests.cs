@@ -285,7 +285,7 @@ public class MatchJobTests : GameTest
     public void J19_GameOver_FirstWinUnlocksRewards_FinishEverything_AgainRestarts()
     {
         foreach (Level level in Enum.GetValues(typeof(Level)))
-            if (level != Level.Human1) UserSettings.SaveUnlockedLevel(LevelInfo.GetHeroInfo(level));
+            if (level != Level.Human1) UserSettings.SaveUnlockedLevel(LevelInfo.GetLevelInfo(level));
         Play(Level.Human1);
         Game.SetGameOver(GameScript.PLAYER_TEAM);
         Player.Frame();

@@ -172,13 +172,13 @@ public class MenuJobTests : GameTest
     public void J8_LevelMap_TapUnlockedNode_FightSavesEnemyAndLoadsModeScene()
     {
         foreach (var won in new[] { Level.Spider1, Level.Human1, Level.Spider2 })
-            UserSettings.SaveUnlockedLevel(LevelInfo.GetHeroInfo(won));
+            UserSettings.SaveUnlockedLevel(LevelInfo.GetLevelInfo(won));
         OpenMenu("LevelMapScene");
         Player.Tap("Human2");                            // its path (Boss1) is not won yet
         Assert.Null(Player.Find("LevelDialog(Clone)"));
 
         Player.Tap("Boss1");
-        Assert.Equal(LevelInfo.GetHeroInfo(Level.Boss1).GetTitle(), Player.TextOf("LevelDialogTitle"));
+        Assert.Equal(LevelInfo.GetLevelInfo(Level.Boss1).GetTitle(), Player.TextOf("LevelDialogTitle"));
         Assert.Equal(new Vector2(-1.2f, 1.4f), UserSettings.GetLevelMapPosition());
         Player.Key(KeyCode.Escape);                      // closes the dialog, stays on the map
         Assert.Null(Player.Find("LevelDialog(Clone)"));
@@ -209,7 +209,7 @@ public class MenuJobTests : GameTest
         Assert.NotNull(Player.Find("LevelButtonLocked(Clone)#10"));
         var boss = Player.Find("LevelButton(Clone)#4").GetComponentsInChildren<Text>().ToDictionary(t => t.name, t => t.text);
         Assert.Equal("Boss", boss["RaceText"]);
-        Assert.Equal("" + LevelInfo.GetHeroInfo(Level.Boss1).health, boss["HealthText"]);
+        Assert.Equal("" + LevelInfo.GetLevelInfo(Level.Boss1).health, boss["HealthText"]);
         Assert.Equal("100", boss["RewardText"]);
         Assert.Equal("", Player.Find("LevelButton(Clone)#3").GetComponentsInChildren<Text>().First(t => t.name == "RewardText").text);
 

@@ -56,8 +56,8 @@ public class UserSettingsTests : GameTest
     {
         Assert.Empty(UserSettings.GetUnlockedLevels());
 
-        UserSettings.SaveUnlockedLevel(LevelInfo.GetHeroInfo(Level.Human1));
-        UserSettings.SaveUnlockedLevel(LevelInfo.GetHeroInfo(Level.Human1));
+        UserSettings.SaveUnlockedLevel(LevelInfo.GetLevelInfo(Level.Human1));
+        UserSettings.SaveUnlockedLevel(LevelInfo.GetLevelInfo(Level.Human1));
 
         Assert.Equal(new[] { Level.Human1 }, UserSettings.GetUnlockedLevels());
     }
@@ -94,7 +94,7 @@ public class UserSettingsTests : GameTest
     {
         Assert.Equal(Level.Spider1, UserSettings.GetEnemy());
 
-        UserSettings.SetEnemy(LevelInfo.GetHeroInfo(Level.Dota2));
+        UserSettings.SetEnemy(LevelInfo.GetLevelInfo(Level.Dota2));
 
         Assert.Equal(Level.Dota2, UserSettings.GetEnemy());
     }
