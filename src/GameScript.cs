@@ -146,7 +146,7 @@ public class GameScript : MonoBehaviour
             .ToArray();
         // sort by name
         Array.Sort(CreepSpawns,
-            (user1, user2) => string.Compare(user1.gameObject.name, user2.gameObject.name, StringComparison.Ordinal));
+            (a, b) => string.Compare(a.gameObject.name, b.gameObject.name, StringComparison.Ordinal));
 
         // init hero and scene
         var level = UserSettings.GetEnemy();
@@ -256,11 +256,11 @@ public class GameScript : MonoBehaviour
                 var nothingLeft = true;
                 var newUnitBalance = new int[2];
                 var isTreatsAvaiable = false;
-                foreach (var at in instances.fighters)
+                foreach (var fighter in instances.fighters)
                 {
                     nothingLeft = false;
-                    newUnitBalance[at.team]++;
-                    if (at.Unit == FighterType.Healer) isTreatsAvaiable = true;
+                    newUnitBalance[fighter.team]++;
+                    if (fighter.Unit == FighterType.Healer) isTreatsAvaiable = true;
                 }
 
                 // Any change in either team's count counts as a kill and resets the idle timer.
@@ -269,7 +269,7 @@ public class GameScript : MonoBehaviour
                     // The first change after a round starts sets lastKill 15 seconds into the
                     // future, adding a grace period before a bird can appear.
                     if (lastKill == -1)
-                        //first round
+                        // first kill of this round
                         lastKill = Time.time + 15;
                     else
                         lastKill = Time.time;
@@ -321,7 +321,7 @@ public class GameScript : MonoBehaviour
                     {
                         // Farming levels last 10 rounds; ending round 10 hands the match to the
                         // enemy team and opens the game over dialog.
-                        if (roundCounter + 1 == 11)
+                        if (roundCounter == 10)
                         {
                             winner = ENEMY_TEAM;
                             ShowGameOverDialog();
@@ -471,35 +471,35 @@ public class GameScript : MonoBehaviour
             }
 
             // stop at map bounds
-            var pos = OrthographicBounds(Camera);
-            if (pos.max.x > cameraMaxX)
+            var bounds = OrthographicBounds(Camera);
+            if (bounds.max.x > cameraMaxX)
             {
-                transform.position = new Vector3(cameraMaxX - pos.extents.x, transform.position.y,
+                transform.position = new Vector3(cameraMaxX - bounds.extents.x, transform.position.y,
                     transform.position.z);
                 ResetAnimations();
             }
 
             // stop at map bounds
-            if (pos.max.y > cameraMaxY)
+            if (bounds.max.y > cameraMaxY)
             {
-                transform.position = new Vector3(transform.position.x, cameraMaxY - pos.extents.y,
+                transform.position = new Vector3(transform.position.x, cameraMaxY - bounds.extents.y,
                     transform.position.z);
                 ResetAnimations();
             }
 
             // Bounds are recomputed after the max clamps, since those may have moved the camera.
-            pos = OrthographicBounds(Camera);
+            bounds = OrthographicBounds(Camera);
             // The horizontal range is symmetric around 0, from -cameraMaxX to cameraMaxX.
-            if (pos.min.x < -cameraMaxX)
+            if (bounds.min.x < -cameraMaxX)
             {
-                transform.position = new Vector3(-cameraMaxX + pos.extents.x, transform.position.y,
+                transform.position = new Vector3(-cameraMaxX + bounds.extents.x, transform.position.y,
                     transform.position.z);
                 ResetAnimations();
             }
 
-            if (pos.min.y < cameraMinY)
+            if (bounds.min.y < cameraMinY)
             {
-                transform.position = new Vector3(transform.position.x, cameraMinY + pos.extents.y,
+                transform.position = new Vector3(transform.position.x, cameraMinY + bounds.extents.y,
                     transform.position.z);
                 ResetAnimations();
             }
@@ -789,10 +789,10 @@ public class GameScript : MonoBehaviour
     /// </summary>
     private void InitPlayerHero()
     {
-        var heroVal = PlayerPrefs.GetInt("hero");
+        var heroId = PlayerPrefs.GetInt("hero");
         if (LevelInfo.IsTowerDefense())
-            heroVal = 8;
-        var heroInfo = HeroInfo.GetHeroInfoById(heroVal);
+            heroId = (int)HeroMenu.Hero.StatuePlayer;
+        var heroInfo = HeroInfo.GetHeroInfoById(heroId);
         var hero = Instantiate(Resources.Load("Prefabs/Heroes/" + heroInfo.objectName)) as GameObject;
         hero.transform.position = LevelInfo.GetPlayerHeroPosition();
         hero.transform.rotation = Quaternion.Euler(0, 0, (PLAYER_TEAM == 0) ? 180 : 0);
@@ -831,8 +831,7 @@ public class GameScript : MonoBehaviour
     {
         var screenAspect = (float)Screen.width / Screen.height;
         var cameraHeight = camera.orthographicSize * 2;
-        var bounds = new Bounds(camera.transform.position, new Vector3(cameraHeight * screenAspect, cameraHeight, 0));
-        return bounds;
+        return new Bounds(camera.transform.position, new Vector3(cameraHeight * screenAspect, cameraHeight, 0));
     }
 
     /// <summary>
@@ -938,11 +937,11 @@ public class GameScript : MonoBehaviour
             }
             else if (LevelInfo.lvl == Level.TowerDefense2)
             {
-                // Unlisted levels need only the perfect-win conditions above.
                 if (Lifes >= 2) return true;
             }
             else
             {
+                // Unlisted levels need only the perfect-win conditions above.
                 return true;
             }
         }
@@ -954,7 +953,7 @@ public class GameScript : MonoBehaviour
     /// True only for the first win of a level; that is when the level reward is paid and the finish
     /// check runs.
     /// </summary>
-    private bool UnlockedSkillAndNextLevel()
+    private bool IsFirstWinOfLevel()
     {
         var unlockedLevels = UserSettings.GetUnlockedLevels();
         return winner == 0 && !unlockedLevels.Contains(LevelInfo.lvl);
@@ -1008,10 +1007,10 @@ public class GameScript : MonoBehaviour
     // actions
     private void OnClickFighterButton(Platoo platoo, FighterType unit)
     {
-        var fi = FighterInfo.GetFighterInfo(unit);
+        var fighterInfo = FighterInfo.GetFighterInfo(unit);
         // ResetExtras clears per-instance additions so the base cost is charged.
-        fi.ResetExtras();
-        if (heroPlayer.RemoveGold(fi.cost))
+        fighterInfo.ResetExtras();
+        if (heroPlayer.RemoveGold(fighterInfo.cost))
         {
             platoo.SetUnit(unit);
 
@@ -1019,7 +1018,7 @@ public class GameScript : MonoBehaviour
             if (!platoo.isMidLane)
                 foreach (var cs in CreepSpawns)
                     if (cs.Lane == platoo.lane && cs.Team != platoo.team)
-                        cs.IncreaseCost(fi.cost);
+                        cs.IncreaseCost(fighterInfo.cost);
 
             //calculate if full house
             var full = true;
@@ -1245,7 +1244,7 @@ public class GameScript : MonoBehaviour
                 // Fill ratio of kills to the next threshold; past the last threshold the bar is full.
                 var progress = (float)defenseTower.kills / defenseTower.GetNextHeroUpgradeKills();
                 if (defenseTower.GetNextHeroUpgradeKills() == 0) progress = 1;
-                image.transform.localScale = new Vector3(progress * 1, 1, 1);
+                image.transform.localScale = new Vector3(progress, 1, 1);
             }
             else if (image.name.Equals("LifestealImage"))
             {
@@ -1273,7 +1272,7 @@ public class GameScript : MonoBehaviour
         // RemoveAll edits the tower's own AvailableUpgrades list, since the variable refers to the
         // same list.
         var availableUpgrades = defenseTower.AvailableUpgrades;
-        availableUpgrades.RemoveAll(vehicle => defenseTower.upgrades.Contains(vehicle));
+        availableUpgrades.RemoveAll(upgrade => defenseTower.upgrades.Contains(upgrade));
 
         // load available upgrades
         if (defenseTower.AvailableUpgrades.Count == 0)
@@ -1297,14 +1296,12 @@ public class GameScript : MonoBehaviour
                         t.text = $"{upInfo.cost}";
                 }
 
-                foreach (var i in upgradeItem.GetComponentsInChildren<Image>())
-                    if (i.name.Equals("UpgradeImage"))
-                        i.sprite = Resources.LoadAll<Sprite>("Units/items")[upInfo.resourceIndex];
-
-                var captured = upInfo;
+                foreach (var image in upgradeItem.GetComponentsInChildren<Image>())
+                    if (image.name.Equals("UpgradeImage"))
+                        image.sprite = Resources.LoadAll<Sprite>("Units/items")[upInfo.resourceIndex];
 
                 upgradeItem.GetComponentInChildren<Button>().onClick
-                    .AddListener(() => { OnClickUpgradeButton(defenseTower, captured); });
+                    .AddListener(() => { OnClickUpgradeButton(defenseTower, upInfo); });
                 upgradeItem.GetComponent<CostTint>().enabled = true;
                 upgradeItem.GetComponent<CostTint>().cost = upInfo.cost;
                 upgradeItem.GetComponent<CostTint>().UpdateCost(heroPlayer.gold);
@@ -1335,9 +1332,9 @@ public class GameScript : MonoBehaviour
                 upgradedItem.transform.localScale = new Vector3(1, 1, 1);
 
                 // fill layout
-                foreach (var i in upgradedItem.GetComponentsInChildren<Image>())
-                    if (i.name.Equals("UpgradeImage"))
-                        i.sprite = Resources.LoadAll<Sprite>("Units/items")[upInfo.resourceIndex];
+                foreach (var image in upgradedItem.GetComponentsInChildren<Image>())
+                    if (image.name.Equals("UpgradeImage"))
+                        image.sprite = Resources.LoadAll<Sprite>("Units/items")[upInfo.resourceIndex];
 
                 foreach (var t in upgradedItem.GetComponentsInChildren<Text>())
                     if (t.name.Equals("UpgradeText"))
@@ -1389,15 +1386,15 @@ public class GameScript : MonoBehaviour
             foreach (var enemyFighter in targets)
             {
                 var enemyInfo = FighterInfo.GetFighterInfo(enemyFighter);
-                var hunterTarget = Instantiate(Resources.Load("Prefabs/Dialogs/FighterUpgradeOption"),
+                var targetOption = Instantiate(Resources.Load("Prefabs/Dialogs/FighterUpgradeOption"),
                     optionsBox.transform) as GameObject;
                 // Passing true marks an option as not selected, so only the current hunter target
                 // is highlighted.
-                hunterTarget.GetComponent<SelectableTint>().UpdateSelected(platoo.hunterTarget != enemyFighter);
-                hunterTarget.GetComponent<Button>().onClick.AddListener(() =>
+                targetOption.GetComponent<SelectableTint>().UpdateSelected(platoo.hunterTarget != enemyFighter);
+                targetOption.GetComponent<Button>().onClick.AddListener(() =>
                     SelectFighterOption(enemyFighter, platoo));
-                hunterTarget.transform.localScale = new Vector3(1, 1, 1);
-                foreach (var image in hunterTarget.GetComponentsInChildren<Image>())
+                targetOption.transform.localScale = new Vector3(1, 1, 1);
+                foreach (var image in targetOption.GetComponentsInChildren<Image>())
                     if (image.name.Equals("FighterImage"))
                         image.sprite = Resources.LoadAll<Sprite>("Units/preview")[enemyInfo.previewImageIndex];
             }
@@ -1490,7 +1487,7 @@ public class GameScript : MonoBehaviour
                 var progress = (float)platoo.kills / platoo.GetNextHeroUpgradeKills();
                 if (platoo.GetNextHeroUpgradeKills() == 0) progress = 1;
 
-                image.transform.localScale = new Vector3(progress * 1, 1, 1);
+                image.transform.localScale = new Vector3(progress, 1, 1);
             }
             else if (image.name.Equals("LifestealImage"))
             {
@@ -1536,7 +1533,6 @@ public class GameScript : MonoBehaviour
                 {
                     if (t.name.Equals("UpgradeValueText"))
                     {
-                        t.text = upInfo.title + " +" + upInfo.value;
                         // Critical sword upgrades are percentages, so a % sign is added.
                         if (upInfo.type == UpgradeType.CriticalSword1)
                             t.text = upInfo.title + " +" + upInfo.value + "%";
@@ -1549,14 +1545,12 @@ public class GameScript : MonoBehaviour
                     }
                 }
 
-                foreach (var i in upgradeItem.GetComponentsInChildren<Image>())
-                    if (i.name.Equals("UpgradeImage"))
-                        i.sprite = Resources.LoadAll<Sprite>("Units/items")[upInfo.resourceIndex];
-
-                var captured = upInfo;
+                foreach (var image in upgradeItem.GetComponentsInChildren<Image>())
+                    if (image.name.Equals("UpgradeImage"))
+                        image.sprite = Resources.LoadAll<Sprite>("Units/items")[upInfo.resourceIndex];
 
                 upgradeItem.GetComponentInChildren<Button>().onClick
-                    .AddListener(() => { OnClickUpgradeButton(platoo, captured); });
+                    .AddListener(() => { OnClickUpgradeButton(platoo, upInfo); });
 
                 var costTint = upgradeItem.GetComponent<CostTint>();
                 costTint.enabled = true;
@@ -1587,9 +1581,9 @@ public class GameScript : MonoBehaviour
                 upgradedItem.transform.localScale = new Vector3(1, 1, 1);
 
                 // fill layout
-                foreach (var i in upgradedItem.GetComponentsInChildren<Image>())
-                    if (i.name.Equals("UpgradeImage"))
-                        i.sprite = Resources.LoadAll<Sprite>("Units/items")[upInfo.resourceIndex];
+                foreach (var image in upgradedItem.GetComponentsInChildren<Image>())
+                    if (image.name.Equals("UpgradeImage"))
+                        image.sprite = Resources.LoadAll<Sprite>("Units/items")[upInfo.resourceIndex];
 
                 foreach (var t in upgradedItem.GetComponentsInChildren<Text>())
                     if (t.name.Equals("UpgradeText"))
@@ -1696,7 +1690,7 @@ public class GameScript : MonoBehaviour
             {
                 var progress = (float)heroPlayer.kills / heroPlayer.KillsNeededForNextUpgrade();
                 if (heroPlayer.KillsNeededForNextUpgrade() == 0) progress = 1;
-                image.transform.localScale = new Vector3(progress * 1, 1, 1);
+                image.transform.localScale = new Vector3(progress, 1, 1);
             }
 
         var level = heroPlayer.GetCurrectSkillLevel();
@@ -1813,14 +1807,14 @@ public class GameScript : MonoBehaviour
         PlayClickSound();
     }
 
-    private void ShowFighterInfoDialog(FighterInfo captured)
+    private void ShowFighterInfoDialog(FighterInfo fighterInfo)
     {
         fighterInfoDialog = Instantiate(Resources.Load("Prefabs/Dialogs/FighterInfoDialog")) as GameObject;
-        GameObject.Find("FighterInfoText").GetComponent<Text>().text = captured.title;
-        GameObject.Find("UnitTypeText").GetComponent<Text>().text = captured.GetWeaponType();
-        GameObject.Find("UnitEffectivityText").GetComponent<Text>().text = captured.description;
+        GameObject.Find("FighterInfoText").GetComponent<Text>().text = fighterInfo.title;
+        GameObject.Find("UnitTypeText").GetComponent<Text>().text = fighterInfo.GetWeaponType();
+        GameObject.Find("UnitEffectivityText").GetComponent<Text>().text = fighterInfo.description;
         GameObject.Find("UnitImage").GetComponent<Image>().sprite =
-            Resources.LoadAll<Sprite>("Units/preview")[captured.previewImageIndex];
+            Resources.LoadAll<Sprite>("Units/preview")[fighterInfo.previewImageIndex];
 
         GameObject.Find("FighterInfoCloseButton").GetComponent<Button>().onClick.AddListener(CloseFighterInfoDialog);
         PlayClickSound();
@@ -1879,14 +1873,12 @@ public class GameScript : MonoBehaviour
             FighterInfo.FillLayout(fightersDialogItem, fighterInfo);
 
             // set listeners
-            var captured = fighter;
-
             // The item prefab's first button opens the info dialog and the second buys, so the
             // child order in the prefab matters.
             fightersDialogItem.GetComponentsInChildren<Button>()[0].onClick
                 .AddListener(() => { ShowFighterInfoDialog(fighterInfo); });
             fightersDialogItem.GetComponentsInChildren<Button>()[1].onClick
-                .AddListener(() => { OnClickFighterButton(platoo, captured); });
+                .AddListener(() => { OnClickFighterButton(platoo, fighter); });
 
             var costTint = fightersDialogItem.GetComponentInChildren<CostTint>();
             costTint.enabled = true;
@@ -1937,13 +1929,13 @@ public class GameScript : MonoBehaviour
         }
         else
         {
-            string name;
+            string levelText;
             if (preview)
-                name = "Next Level " + (creepSpawn.level + 1);
+                levelText = "Next Level " + (creepSpawn.level + 1);
             else
-                name = "Level " + creepSpawn.level;
+                levelText = "Level " + creepSpawn.level;
 
-            GameObject.Find("FarmingLevelText").GetComponent<Text>().text = name;
+            GameObject.Find("FarmingLevelText").GetComponent<Text>().text = levelText;
             padding = 65;
         }
 
@@ -1956,31 +1948,31 @@ public class GameScript : MonoBehaviour
             var golemDialogItem =
                 Instantiate(Resources.Load("Prefabs/Dialogs/FarmingDialogUnitItem"), holder.transform) as GameObject;
             golemDialogItem.transform.localScale = new Vector3(1, 1, 1);
-            var fi = FighterInfo.GetFighterInfo(fighter);
+            var fighterInfo = FighterInfo.GetFighterInfo(fighter);
             foreach (var text in golemDialogItem.GetComponentsInChildren<Text>())
                 if (text.name.Equals("UnitHealth"))
                 {
-                    text.text = $"{fi.GetHealth()}";
+                    text.text = $"{fighterInfo.GetHealth()}";
                 }
                 else if (text.name.Equals("UnitDamage"))
                 {
-                    text.text = $"{fi.GetDamage()}";
+                    text.text = $"{fighterInfo.GetDamage()}";
                 }
                 else if (text.name.Equals("UnitTitle"))
                 {
-                    text.text = fi.title;
+                    text.text = fighterInfo.title;
                 }
 
             foreach (var image in golemDialogItem.GetComponentsInChildren<Image>())
                 if (image.name.Equals("FigtherImage"))
-                    image.sprite = Resources.LoadAll<Sprite>("Units/preview")[fi.previewImageIndex];
+                    image.sprite = Resources.LoadAll<Sprite>("Units/preview")[fighterInfo.previewImageIndex];
                 else if (image.name.Equals("WeaponImage"))
-                    image.sprite = Resources.LoadAll<Sprite>("Units/items")[fi.weaponImageIndex];
+                    image.sprite = Resources.LoadAll<Sprite>("Units/items")[fighterInfo.weaponImageIndex];
         }
 
-        var sizeTest = GameObject.Find("ContentBoxCreeps").GetComponent<RectTransform>().sizeDelta;
+        var creepsBoxSize = GameObject.Find("ContentBoxCreeps").GetComponent<RectTransform>().sizeDelta;
         GameObject.Find("ContentBoxCreeps").GetComponent<RectTransform>().sizeDelta =
-            new Vector2(sizeTest.x, padding + 195 * ((golems.Count + 1) / 2));
+            new Vector2(creepsBoxSize.x, padding + 195 * ((golems.Count + 1) / 2));
 
         GameObject.Find("FarmingDialogCloseButton").GetComponent<Button>().onClick
             .AddListener(CloseFarmingDialog);
@@ -2002,7 +1994,7 @@ public class GameScript : MonoBehaviour
         gameoverDialog = Instantiate(Resources.Load("Prefabs/Dialogs/GameoverDialog")) as GameObject;
 
         // calulate coins
-        var coins = UnlockedSkillAndNextLevel() ? LevelInfo.reward : 0;
+        var coins = IsFirstWinOfLevel() ? LevelInfo.reward : 0;
         if (IsUntouchableAchievements()) coins += 50;
 
         // unit of the match
@@ -2154,12 +2146,12 @@ public class GameScript : MonoBehaviour
             Destroy(GameObject.Find("GameOverTrophyGameObject"));
 
         // notifications
-        if (!UnlockedSkillAndNextLevel())
+        if (!IsFirstWinOfLevel())
             Destroy(GameObject.Find("GameoverRewardGameObject"));
 
         // Evaluated before SaveUnlockedLevel, so 22 counts levels already unlocked before this
         // win.
-        if (UnlockedSkillAndNextLevel() && UserSettings.GetUnlockedLevels().Count == 22)
+        if (IsFirstWinOfLevel() && UserSettings.GetUnlockedLevels().Count == 22)
             ShowFinishEverythingDialog();
 
         if (winner == 0)
@@ -2395,9 +2387,9 @@ public class GameScript : MonoBehaviour
             Camera.GetComponent<AudioSource>().Play();
     }
 
-    private void DropdownValueChanged(Dropdown change)
+    private void DropdownValueChanged(Dropdown dropdown)
     {
-        UserSettings.SetOrientation(change.value);
+        UserSettings.SetOrientation(dropdown.value);
         UpdateOrientation();
     }
 
@@ -2407,13 +2399,13 @@ public class GameScript : MonoBehaviour
         // unchanged.
         switch (UserSettings.GetOrientation())
         {
-            case 0:
+            case UserSettings.ORIENTATION_SENSOR:
                 Screen.orientation = ScreenOrientation.AutoRotation;
                 break;
-            case 1:
+            case UserSettings.ORIENTATION_PORTRAIT:
                 Screen.orientation = ScreenOrientation.Portrait;
                 break;
-            case 2:
+            case UserSettings.ORIENTATION_LANDSCAPE:
                 Screen.orientation = ScreenOrientation.LandscapeLeft;
                 break;
         }
