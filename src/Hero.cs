@@ -147,32 +147,32 @@ public class Hero : Unit {
         // Companion objects whose upgrade is not unlocked are removed from instances.platoos
         // before being destroyed, so nothing keeps iterating a destroyed Platoo.
         if (!SpecialHeroUpgrades.Contains(SpecialHeroUpgradeInfo.SpecialHeroUpgrade.WarWolf)) {
-            GameObject gameObject1 = GameObject.Find("PlatooDogFriend");
-            if (gameObject1) {
-                instances.platoos.Remove(gameObject1.GetComponent<Platoo>());
-                Destroy(gameObject1);
+            GameObject dogFriend = GameObject.Find("PlatooDogFriend");
+            if (dogFriend) {
+                instances.platoos.Remove(dogFriend.GetComponent<Platoo>());
+                Destroy(dogFriend);
             }
         }
         if (!SpecialHeroUpgrades.Contains(SpecialHeroUpgradeInfo.SpecialHeroUpgrade.Gargoyle)) {
-            GameObject gameObject2 = GameObject.Find("PlatooFlyFriend");
-            if (gameObject2) {
-                instances.platoos.Remove(gameObject2.GetComponent<Platoo>());
-                Destroy(gameObject2);
+            GameObject flyFriend = GameObject.Find("PlatooFlyFriend");
+            if (flyFriend) {
+                instances.platoos.Remove(flyFriend.GetComponent<Platoo>());
+                Destroy(flyFriend);
             }
         }
 
         // On Dota levels the unlocked companions are taken off the mid lane.
         if (LevelInfo.IsDota()) {
             if (SpecialHeroUpgrades.Contains(SpecialHeroUpgradeInfo.SpecialHeroUpgrade.WarWolf)) {
-                GameObject gameObject = GameObject.Find("PlatooDogFriend");
-                if (gameObject) {
-                    gameObject.GetComponent<Platoo>().isMidLane = false;
+                GameObject dogFriend = GameObject.Find("PlatooDogFriend");
+                if (dogFriend) {
+                    dogFriend.GetComponent<Platoo>().isMidLane = false;
                 }
             }
             if (SpecialHeroUpgrades.Contains(SpecialHeroUpgradeInfo.SpecialHeroUpgrade.Gargoyle)) {
-                GameObject gameObject = GameObject.Find("PlatooFlyFriend");
-                if (gameObject) {
-                    gameObject.GetComponent<Platoo>().isMidLane = false;
+                GameObject flyFriend = GameObject.Find("PlatooFlyFriend");
+                if (flyFriend) {
+                    flyFriend.GetComponent<Platoo>().isMidLane = false;
                 }
             }
         }
@@ -189,29 +189,27 @@ public class Hero : Unit {
 
         foreach (SkillType skill in SkillTypes) {
             var skillInfo = SkillInfo.GetSkillInfo(skill);
-            GameObject gameObject = Instantiate(Resources.Load("Prefabs/SkillButton"), panel.transform) as GameObject;
-            gameObject.transform.localScale = new Vector3(1, 1, 1);
-            gameObject.transform.GetComponent<Image>().sprite = Resources.Load<Sprite>("UI/" + skillInfo.GetImage(0));
-            gameObject.transform.GetComponent<Button>().interactable = true;
-            // Copies the loop variable so that each listener fires its own skill.
-            var captured = skill;
-            gameObject.transform.GetComponent<Button>().onClick.AddListener(() =>  OnClickSkillButton(captured) );
+            GameObject skillButton = Instantiate(Resources.Load("Prefabs/SkillButton"), panel.transform) as GameObject;
+            skillButton.transform.localScale = new Vector3(1, 1, 1);
+            skillButton.transform.GetComponent<Image>().sprite = Resources.Load<Sprite>("UI/" + skillInfo.GetImage(0));
+            skillButton.transform.GetComponent<Button>().interactable = true;
+            skillButton.transform.GetComponent<Button>().onClick.AddListener(() =>  OnClickSkillButton(skill) );
 
-            SkillButtons[i] = gameObject.GetComponent<Image>();
-            SkillButtons2[i] = gameObject.GetComponent<Button>();
-            SkillButtonsProgress[i] = gameObject.transform.GetChild(0).GetComponent<Image>();
+            SkillButtons[i] = skillButton.GetComponent<Image>();
+            SkillButtons2[i] = skillButton.GetComponent<Button>();
+            SkillButtonsProgress[i] = skillButton.transform.GetChild(0).GetComponent<Image>();
             nextSkill[i] = skillInfo.time;
             nextSkillMax[i] = skillInfo.time;
             i++;
         }
     }
 
-    public void OnClickSkillButton(SkillType captured) {
+    public void OnClickSkillButton(SkillType skill) {
         // Only the player side tells GameScript a skill was used. The switch then calls the skill
         // method, which does nothing while that skill is still cooling down.
         if (team == GameScript.PLAYER_TEAM)
             GameObject.Find("Main Camera").GetComponent<GameScript>().ActivactedSkill();
-        switch (captured) {
+        switch (skill) {
             case SkillType.Fire: Fire(); break;
             case SkillType.Heal: Heal(); break;
             case SkillType.Thunder: Thunder(); break;
@@ -344,7 +342,7 @@ public class Hero : Unit {
                                 closestValue = 0;
                                 closestEnemy = fighter;
                             } else if (fighter.Unit == FighterType.UndeadMage) {
-                                closestValue = (float)0.0001;
+                                closestValue = 0.0001f;
                                 closestEnemy = fighter;
                             } else if (fighter.health < closestValue) {
                                 closestValue = fighter.health;
@@ -448,7 +446,7 @@ public class Hero : Unit {
             return;
         }
 
-        var i = SkillTypes.FindIndex(row => row == SkillType.Skelotons);
+        var i = SkillTypes.FindIndex(skill => skill == SkillType.Skelotons);
         if (nextSkill[i] <= 0) {
             SkillInfo skillinfo = SkillInfo.GetSkillInfo(SkillType.Skelotons);
             List<UpgradeType> upgrades = Fighter.GetUpgradesForSkeloton(instances, team);
@@ -458,12 +456,12 @@ public class Hero : Unit {
             units.AddRange(instances.towerDefenseCreeps);
             foreach (Unit fighter in units) {
                 if (fighter.team != team) {
-                    GameObject gameObject = Instantiate(Resources.Load("Prefabs/Units/SkelotonFighter")) as GameObject;
-                    gameObject.transform.position = fighter.unitTransform.position;
-                    SpawnSkillCreep(gameObject, FighterType.Skeloton, upgrades);
+                    GameObject skeleton = Instantiate(Resources.Load("Prefabs/Units/SkelotonFighter")) as GameObject;
+                    skeleton.transform.position = fighter.unitTransform.position;
+                    SpawnSkillCreep(skeleton, FighterType.Skeloton, upgrades);
                     // In tower defense the skeleton walks opposite to the creep it spawned on.
                     if (LevelInfo.IsTowerDefense()) {
-                        gameObject.GetComponent<TowerDefenseCreep>().direction = fighter.GetComponent<TowerDefenseCreep>().GetOppositeDirection();
+                        skeleton.GetComponent<TowerDefenseCreep>().direction = fighter.GetComponent<TowerDefenseCreep>().GetOppositeDirection();
                     }
                 }
             }
@@ -485,7 +483,7 @@ public class Hero : Unit {
             return;
         }
 
-        var i = SkillTypes.FindIndex(row => row == SkillType.Renew);
+        var i = SkillTypes.FindIndex(skill => skill == SkillType.Renew);
         if (nextSkill[i] <= 0) {
             SkillInfo skillinfo = SkillInfo.GetSkillInfo(SkillType.Renew);
 
@@ -510,7 +508,7 @@ public class Hero : Unit {
             return;
         }
 
-        var i = SkillTypes.FindIndex(row => row == SkillType.Rat);
+        var i = SkillTypes.FindIndex(skill => skill == SkillType.Rat);
         if (nextSkill[i] <= 0) {
             Vector3 position = new Vector3(unitTransform.position.x, unitTransform.position.y, unitTransform.position.z);
             // Summons appear one unit in front of the hero toward the other side: +y for team 0,
@@ -520,9 +518,9 @@ public class Hero : Unit {
             SkillInfo skillinfo = SkillInfo.GetSkillInfo(SkillType.Rat);
             // The number of creeps spawned is the skill value at the current skill level.
             for (int j = 0; j < skillinfo.GetValue(skillLevel); j++) {
-                GameObject gameObject = Instantiate(Resources.Load("Prefabs/Units/RatCreep")) as GameObject;
-                gameObject.transform.position = position;
-                SpawnSkillCreep(gameObject, FighterType.Rat, new List<UpgradeType>());
+                GameObject creep = Instantiate(Resources.Load("Prefabs/Units/RatCreep")) as GameObject;
+                creep.transform.position = position;
+                SpawnSkillCreep(creep, FighterType.Rat, new List<UpgradeType>());
             }
 
             nextSkill[i] = skillinfo.time;
@@ -537,16 +535,16 @@ public class Hero : Unit {
             return;
         }
 
-        var i = SkillTypes.FindIndex(row => row == SkillType.Crab);
+        var i = SkillTypes.FindIndex(skill => skill == SkillType.Crab);
         if (nextSkill[i] <= 0) {
             Vector3 position = new Vector3(unitTransform.position.x, unitTransform.position.y, unitTransform.position.z);
             position.y = team == 0 ? position.y + 1 : position.y - 1;
 
             SkillInfo skillinfo = SkillInfo.GetSkillInfo(SkillType.Crab);
             for (int j = 0; j < skillinfo.GetValue(skillLevel); j++) {
-                GameObject gameObject = Instantiate(Resources.Load("Prefabs/Units/SpiderScrapCreep")) as GameObject;
-                gameObject.transform.position = position;
-                SpawnSkillCreep(gameObject, FighterType.SpiderCrap, new List<UpgradeType>());
+                GameObject creep = Instantiate(Resources.Load("Prefabs/Units/SpiderScrapCreep")) as GameObject;
+                creep.transform.position = position;
+                SpawnSkillCreep(creep, FighterType.SpiderCrap, new List<UpgradeType>());
             }
 
             nextSkill[i] = skillinfo.time;
@@ -567,16 +565,16 @@ public class Hero : Unit {
             return;
         }
 
-        var i = SkillTypes.FindIndex(row => row == SkillType.Scorpion);
+        var i = SkillTypes.FindIndex(skill => skill == SkillType.Scorpion);
         if (nextSkill[i] <= 0) {
             Vector3 position = new Vector3(unitTransform.position.x, unitTransform.position.y, unitTransform.position.z);
             position.y = team == 0 ? position.y + 1 : position.y - 1;
 
             SkillInfo skillinfo = SkillInfo.GetSkillInfo(SkillType.Scorpion);
             for (int j = 0; j < skillinfo.GetValue(skillLevel); j++) {
-                GameObject gameObject = Instantiate(Resources.Load("Prefabs/Units/ScorpionCreep")) as GameObject;
-                gameObject.transform.position = position;
-                SpawnSkillCreep(gameObject, FighterType.Scorpion, new List<UpgradeType>());
+                GameObject creep = Instantiate(Resources.Load("Prefabs/Units/ScorpionCreep")) as GameObject;
+                creep.transform.position = position;
+                SpawnSkillCreep(creep, FighterType.Scorpion, new List<UpgradeType>());
             }
 
             nextSkill[i] = skillinfo.time;
@@ -613,17 +611,17 @@ public class Hero : Unit {
             return;
         }
 
-        var i = SkillTypes.FindIndex(row => row == SkillType.Bats);
+        var i = SkillTypes.FindIndex(skill => skill == SkillType.Bats);
         if (nextSkill[i] <= 0) {
             Vector3 position = new Vector3(unitTransform.position.x, unitTransform.position.y, unitTransform.position.z);
             position.y = team == 0 ? position.y + 1 : position.y - 1;
 
             SkillInfo skillinfo = SkillInfo.GetSkillInfo(SkillType.Bats);
             for (int j = 0; j < skillinfo.GetValue(skillLevel); j++) {
-                GameObject gameObject = Instantiate(Resources.Load("Prefabs/Units/BatCreep")) as GameObject;
-                gameObject.transform.position = position;
+                GameObject creep = Instantiate(Resources.Load("Prefabs/Units/BatCreep")) as GameObject;
+                creep.transform.position = position;
 
-                SpawnSkillCreep(gameObject, FighterType.Bat, new List<UpgradeType>());
+                SpawnSkillCreep(creep, FighterType.Bat, new List<UpgradeType>());
             }
 
             nextSkill[i] = skillinfo.time;
@@ -638,17 +636,17 @@ public class Hero : Unit {
             return;
         }
 
-        var i = SkillTypes.FindIndex(row => row == SkillType.BloodyEye);
+        var i = SkillTypes.FindIndex(skill => skill == SkillType.BloodyEye);
         if (nextSkill[i] <= 0) {
             Vector3 position = new Vector3(unitTransform.position.x, unitTransform.position.y, unitTransform.position.z);
             position.y = team == 0 ? position.y + 1 : position.y - 1;
 
             SkillInfo skillinfo = SkillInfo.GetSkillInfo(SkillType.BloodyEye);
             for (var j = 0; j < skillinfo.GetValue(skillLevel); j++) {
-                GameObject gameObject = Instantiate(Resources.Load("Prefabs/Units/BloodyEyeCreep")) as GameObject;
-                gameObject.transform.position = position;
+                GameObject creep = Instantiate(Resources.Load("Prefabs/Units/BloodyEyeCreep")) as GameObject;
+                creep.transform.position = position;
 
-                SpawnSkillCreep(gameObject, FighterType.BloodyEye, new List<UpgradeType>());
+                SpawnSkillCreep(creep, FighterType.BloodyEye, new List<UpgradeType>());
             }
 
             nextSkill[i] = skillinfo.time;
@@ -663,7 +661,7 @@ public class Hero : Unit {
             return;
         }
 
-        var i = SkillTypes.FindIndex(row => row == SkillType.Thunder);
+        var i = SkillTypes.FindIndex(skill => skill == SkillType.Thunder);
         if (nextSkill[i] <= 0) {
             SkillInfo skillinfo = SkillInfo.GetSkillInfo(SkillType.Thunder);
             // Strikes at the current position of every enemy unit, so the damage is spread over
@@ -686,14 +684,14 @@ public class Hero : Unit {
             return;
         }
 
-        var i = SkillTypes.FindIndex(row => row == SkillType.Fire);
+        var i = SkillTypes.FindIndex(skill => skill == SkillType.Fire);
         if (nextSkill[i] <= 0) {
             SkillInfo skillinfo = SkillInfo.GetSkillInfo(SkillType.Fire);
             // Flames are placed slightly above each of the hero's own non-tower companions.
             foreach (Platoo platoo in instances.platoos) {
                 if (platoo.team == team && !platoo.isTower) {
                     Vector3 position = platoo.transform.position;
-                    FlameScript.GetInstance(instances, this, skillinfo.GetValue(skillLevel), new Vector3(position.x, position.y + 0.15f, position.z), (float)0.5);
+                    FlameScript.GetInstance(instances, this, skillinfo.GetValue(skillLevel), new Vector3(position.x, position.y + 0.15f, position.z), 0.5f);
                 }
             }
 
@@ -709,7 +707,7 @@ public class Hero : Unit {
             return;
         }
 
-        var i = SkillTypes.FindIndex(row => row == SkillType.Heal);
+        var i = SkillTypes.FindIndex(skill => skill == SkillType.Heal);
         if (nextSkill[i] <= 0) {
             SkillInfo skillinfo = SkillInfo.GetSkillInfo(SkillType.Heal);
             foreach (Unit unit in instances.units) {
@@ -730,7 +728,7 @@ public class Hero : Unit {
             return;
         }
 
-        var i = SkillTypes.FindIndex(row => row == SkillType.Shield);
+        var i = SkillTypes.FindIndex(skill => skill == SkillType.Shield);
         if (nextSkill[i] <= 0) {
             SkillInfo skillinfo = SkillInfo.GetSkillInfo(SkillType.Shield);
             foreach (Unit unit in instances.units) {
@@ -751,7 +749,7 @@ public class Hero : Unit {
             return;
         }
 
-        var i = SkillTypes.FindIndex(row => row == SkillType.Sword);
+        var i = SkillTypes.FindIndex(skill => skill == SkillType.Sword);
         if (nextSkill[i] <= 0) {
             SkillInfo skillinfo = SkillInfo.GetSkillInfo(SkillType.Sword);
             foreach (Unit unit in instances.units) {
@@ -776,7 +774,7 @@ public class Hero : Unit {
     /// </summary>
     void UpgradeSkill() {
         skillLevel++;
-        if (team == 0) {
+        if (team == GameScript.PLAYER_TEAM) {
             for (int j = 0; j < SkillButtons.Length; j++) {
                 var skillinfo = SkillInfo.GetSkillInfo(SkillTypes[j]);
                 SkillButtons[j].sprite = Resources.Load<Sprite>("UI/" + skillinfo.GetImage(skillLevel));
@@ -861,7 +859,7 @@ public class Hero : Unit {
     void InitBigHealthbars() {
         // Adds 40% of the top unsafe area (notch), in canvas units, to the wrapper height, so the
         // bar stays clear of it. The wrapper is half the canvas wide.
-        var offset = ((Screen.height - Screen.safeArea.yMax)/ GameObject.Find("Canvas").GetComponent<Canvas>().scaleFactor) * (float)0.4;
+        var offset = ((Screen.height - Screen.safeArea.yMax)/ GameObject.Find("Canvas").GetComponent<Canvas>().scaleFactor) * 0.4f;
         if (BigHealthbarWrapper) {
             BigHealthbarWrapper.sizeDelta = new Vector2(GameObject.Find("Canvas").GetComponent<RectTransform>().sizeDelta.x/2, 38 + offset);
         }

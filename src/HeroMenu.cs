@@ -16,7 +16,7 @@ public class HeroMenu : MonoBehaviour
     private GameObject creditsDialog;
     private GameObject fighterInfoDialog;
     private GameObject welcomeBackDialog;
-    private FighterType _capturedFighterType;
+    private FighterType fighterTypeToUnlock;
     /// <summary>
     /// Row index matches the HeroUpgrade value (0 health, 1 damage, 2 regeneration) and
     /// UpgradeName. Column index is the level stored in PlayerPrefs. A level equal to the row
@@ -141,9 +141,6 @@ public class HeroMenu : MonoBehaviour
                 }
             }
 
-            // Copies the loop value for the buy listener below.
-            SpecialHeroUpgradeInfo.SpecialHeroUpgrade captured = upgrade;
-
             if (upgrade == SpecialHeroUpgradeInfo.SpecialHeroUpgrade.Gargoyle)
             {
                 specialupgrade.GetComponentsInChildren<Button>()[0].onClick.AddListener(() => ShowFighterInfoDialog(FighterInfo.GetFighterInfo(FighterType.Gargoyle)));
@@ -169,7 +166,7 @@ public class HeroMenu : MonoBehaviour
             {
                 specialupgrade.GetComponentInChildren<CostTint>().cost = specialUpgradeInfo.cost;
                 specialupgrade.GetComponentInChildren<CostTint>().UpdateCost(UserSettings.GetCoins());
-                specialupgrade.GetComponentsInChildren<Button>()[1].onClick.AddListener(() => OnClickSpecialUpgradeButton(captured));
+                specialupgrade.GetComponentsInChildren<Button>()[1].onClick.AddListener(() => OnClickSpecialUpgradeButton(upgrade));
             }
             else
             {
@@ -260,10 +257,10 @@ public class HeroMenu : MonoBehaviour
 
         // True only when all three stats are maxed. The content and each item then shrink, since
         // the buy parts are removed below.
-        bool narrowscreen = PlayerPrefs.GetInt("HeroUpgradeHealthLevel", 0) >= UpgradeValue[0].Length &&
+        bool allUpgradesMaxed = PlayerPrefs.GetInt("HeroUpgradeHealthLevel", 0) >= UpgradeValue[0].Length &&
                             PlayerPrefs.GetInt("HeroUpgradeDamageLevel", 0) >= UpgradeValue[1].Length &&
                             PlayerPrefs.GetInt("HeroUpgradeRegenerationLevel", 0) >= UpgradeValue[2].Length;
-        if (narrowscreen)
+        if (allUpgradesMaxed)
         {
             upgradeContent.GetComponent<RectTransform>().sizeDelta = new Vector2(500, 110);
         }
@@ -274,7 +271,7 @@ public class HeroMenu : MonoBehaviour
             var upgradeitem = Instantiate(upgradeButton, upgradeContent.transform);
             upgradeitem.transform.localScale = new Vector3(1, 1, 1);
 
-            if (narrowscreen)
+            if (allUpgradesMaxed)
             {
                 upgradeitem.GetComponent<RectTransform>().sizeDelta = new Vector2(150, 100);
             }
@@ -447,9 +444,7 @@ public class HeroMenu : MonoBehaviour
             upgradeitem.GetComponentInChildren<CostTint>().UpdateCost(UserSettings.GetCoins());
 
 
-            // Copies the loop value for the listener.
-            HeroUpgrade captured = upgrade;
-            upgradeitem.GetComponentInChildren<Button>().onClick.AddListener(() => OnClickUpgradeButton(captured));
+            upgradeitem.GetComponentInChildren<Button>().onClick.AddListener(() => OnClickUpgradeButton(upgrade));
 
         }
     }
@@ -531,7 +526,7 @@ public class HeroMenu : MonoBehaviour
     /// </summary>
     private void OnClickUpgradeButton(HeroUpgrade info)
     {
-        var state = UserSettings.GetCoins();
+        var coins = UserSettings.GetCoins();
 
         if (info == HeroUpgrade.HeroHealth)
         {
@@ -539,7 +534,7 @@ public class HeroMenu : MonoBehaviour
             // Requires upgradeLevel to be below the row length. Once maxed, the button is
             // destroyed in InitHeroUpgrades.
             int cost = UpgradeCost[0][upgradeLevel];
-            if (state >= cost)
+            if (coins >= cost)
             {
                 ShowNormalUpgradeCanvas(info, 0, upgradeLevel);
             }
@@ -548,7 +543,7 @@ public class HeroMenu : MonoBehaviour
         {
             var upgradeLevel = PlayerPrefs.GetInt("HeroUpgradeDamageLevel", 0);
             int cost = UpgradeCost[1][upgradeLevel];
-            if (state >= cost)
+            if (coins >= cost)
             {
                 ShowNormalUpgradeCanvas(info, 1, upgradeLevel);
             }
@@ -557,7 +552,7 @@ public class HeroMenu : MonoBehaviour
         {
             var upgradeLevel = PlayerPrefs.GetInt("HeroUpgradeRegenerationLevel", 0);
             int cost = UpgradeCost[2][upgradeLevel];
-            if (state >= cost)
+            if (coins >= cost)
             {
                 ShowNormalUpgradeCanvas(info, 2, upgradeLevel);
             }
@@ -569,9 +564,9 @@ public class HeroMenu : MonoBehaviour
     private void OnClickSpecialUpgradeButton(SpecialHeroUpgradeInfo.SpecialHeroUpgrade specialHeroUpgrades)
     {
         var upgradeinfo = SpecialHeroUpgradeInfo.GetInfo(specialHeroUpgrades);
-        var state = UserSettings.GetCoins();
+        var coins = UserSettings.GetCoins();
 
-        if (state >= upgradeinfo.cost)
+        if (coins >= upgradeinfo.cost)
         {
             ShowSpecialUpgradeCanvas(upgradeinfo);
         }
@@ -686,14 +681,14 @@ public class HeroMenu : MonoBehaviour
 
     /// <summary>
     /// Charges a fixed 100, which matches the check and text in ShowUnlockFigtherDialog.
-    /// _capturedFighterType is the one set when that dialog opened.
+    /// fighterTypeToUnlock is the one set when that dialog opened.
     /// </summary>
     private void UnlockFighter()
     {
         CloseUnlockFighterDialog();
-        UserSettings.SaveUnlockFighter(_capturedFighterType);
+        UserSettings.SaveUnlockFighter(fighterTypeToUnlock);
         InitFigthers();
-        UserSettings.RemoveCoins(100, "" + _capturedFighterType, this);
+        UserSettings.RemoveCoins(100, "" + fighterTypeToUnlock, this);
         UpdateGoldText();
         UpdateCostScripts();
     }
@@ -718,11 +713,11 @@ public class HeroMenu : MonoBehaviour
         yield return 0;
     }
 
-    private void OnClickSkillButton(int captured)
+    private void OnClickSkillButton(int slotIndex)
     {
         // The selected slot index is handed to SkillMenuScene through PlayerPrefs and saved before
         // the scene loads.
-        PlayerPrefs.SetInt("ChangeSkill", captured);
+        PlayerPrefs.SetInt("ChangeSkill", slotIndex);
         PlayerPrefs.Save();
         SceneManager.LoadScene("SkillMenuScene");
         // LoadScene takes effect after this frame, so the ClickSound object can still be found
@@ -754,13 +749,13 @@ public class HeroMenu : MonoBehaviour
         }
     }
 
-    private void ShowUnlockFigtherDialog(FighterInfo captured)
+    private void ShowUnlockFigtherDialog(FighterInfo fighterInfo)
     {
-        var state = UserSettings.GetCoins();
+        var coins = UserSettings.GetCoins();
 
-        if (state >= 100)
+        // Nothing opens when coins are below 100.
+        if (coins >= 100)
         {
-            // Nothing opens when coins are below 100.
             if (unlockFighterDialog)
             {
                 return;
@@ -768,10 +763,10 @@ public class HeroMenu : MonoBehaviour
 
             unlockFighterDialog = Instantiate(Resources.Load("Prefabs/Dialogs/UnlockFigtherDialog")) as GameObject;
 
-            GameObject.Find("UnlockFigtherText").GetComponent<Text>().text = "Unlock " + captured.title + " for " + 100 + " coins?";
+            GameObject.Find("UnlockFigtherText").GetComponent<Text>().text = "Unlock " + fighterInfo.title + " for " + 100 + " coins?";
             GameObject.Find("UnlockFighterCloseButton").GetComponent<Button>().onClick.AddListener(CloseUnlockFighterDialog);
             GameObject.Find("UnlockButton").GetComponent<Button>().onClick.AddListener(UnlockFighter);
-            _capturedFighterType = captured.type;
+            fighterTypeToUnlock = fighterInfo.type;
             ClickSound();
         }
     }
@@ -833,7 +828,7 @@ public class HeroMenu : MonoBehaviour
         GameObject.Find("WelcomeBackCloseButton").GetComponent<Button>().onClick.AddListener(CloseWelcomeDialog);
     }
 
-    private void ShowFighterInfoDialog(FighterInfo captured)
+    private void ShowFighterInfoDialog(FighterInfo fighterInfo)
     {
         if (fighterInfoDialog)
         {
@@ -842,10 +837,10 @@ public class HeroMenu : MonoBehaviour
 
         fighterInfoDialog = Instantiate(Resources.Load("Prefabs/Dialogs/FighterInfoDialog")) as GameObject;
 
-        GameObject.Find("FighterInfoText").GetComponent<Text>().text = captured.title;
-        GameObject.Find("UnitTypeText").GetComponent<Text>().text = captured.GetWeaponType();
-        GameObject.Find("UnitEffectivityText").GetComponent<Text>().text = captured.description;
-        GameObject.Find("UnitImage").GetComponent<Image>().sprite = Resources.LoadAll<Sprite>("Units/preview")[captured.previewImageIndex];
+        GameObject.Find("FighterInfoText").GetComponent<Text>().text = fighterInfo.title;
+        GameObject.Find("UnitTypeText").GetComponent<Text>().text = fighterInfo.GetWeaponType();
+        GameObject.Find("UnitEffectivityText").GetComponent<Text>().text = fighterInfo.description;
+        GameObject.Find("UnitImage").GetComponent<Image>().sprite = Resources.LoadAll<Sprite>("Units/preview")[fighterInfo.previewImageIndex];
         GameObject.Find("FighterInfoCloseButton").GetComponent<Button>().onClick.AddListener(CloseFigherInfoDialog);
         ClickSound();
     }

@@ -254,52 +254,52 @@ public class UserSettings : MonoBehaviour
     /// </summary>
     public static List<SkillType> GetUnlockedSkills()
     {
-        List<SkillType> fighters = new List<SkillType>();
+        List<SkillType> skills = new List<SkillType>();
 
-        string[] arrFighters = PlayerPrefs.GetString("UnlockedSkills").Split(Convert.ToChar("|"));
+        string[] arrSkills = PlayerPrefs.GetString("UnlockedSkills").Split(Convert.ToChar("|"));
 
-        foreach (string s in arrFighters)
+        foreach (string s in arrSkills)
         {
             try
             {
-                SkillType fighter = (SkillType)Enum.Parse(typeof(SkillType), s);
+                SkillType skill = (SkillType)Enum.Parse(typeof(SkillType), s);
 
-                fighters.Add(fighter);
+                skills.Add(skill);
             }
             catch (Exception) { }
         }
 
         // With no saved skills, Shield is the implicit starting skill.
-        if (fighters.Count == 0)
+        if (skills.Count == 0)
         {
-            fighters.Add(SkillType.Shield);
+            skills.Add(SkillType.Shield);
         }
 
-        return fighters;
+        return skills;
     }
 
     /// <summary>
     /// Salva una nueva skill desbloqueada del heroe.
     /// </summary>
-    /// <param name="fighter"></param>
-    public static void SaveUnlockSkill(SkillType fighter)
+    /// <param name="skill"></param>
+    public static void SaveUnlockSkill(SkillType skill)
     {
-        List<SkillType> fighters = UserSettings.GetUnlockedSkills();
+        List<SkillType> skills = UserSettings.GetUnlockedSkills();
 
         //no salvamos porque ya está.
-        if (fighters.Contains(fighter))
+        if (skills.Contains(skill))
             return;
 
-        fighters.Add(fighter);
+        skills.Add(skill);
 
-        string newFighters = "";
+        string newSkills = "";
 
-        foreach (SkillType fighter2 in fighters)
+        foreach (SkillType unlockedSkill in skills)
         {
-            newFighters += (int)fighter2 + "|";
+            newSkills += (int)unlockedSkill + "|";
         }
 
-        PlayerPrefs.SetString("UnlockedSkills", newFighters);
+        PlayerPrefs.SetString("UnlockedSkills", newSkills);
         PlayerPrefs.Save();
     }
 
@@ -451,13 +451,13 @@ public class UserSettings : MonoBehaviour
 
     public static SkillType GetSkill(int index)
     {
-        string defaultValue = PlayerPrefs.GetString("HeroSkill_" + index, "");
+        string storedValue = PlayerPrefs.GetString("HeroSkill_" + index, "");
 
         // Values are stored as integer strings by SetSkill; an empty value means the slot was
         // never set.
-        if (!defaultValue.Equals(""))
+        if (!storedValue.Equals(""))
         {
-            return (SkillType)Enum.Parse(typeof(SkillType), defaultValue);
+            return (SkillType)Enum.Parse(typeof(SkillType), storedValue);
         }
         // Slot 0 defaults to Shield, which matches the GetUnlockedSkills default; other empty
         // slots default to None.
