@@ -48,8 +48,8 @@ public class BalistaArrowScript : MonoBehaviour
                 // raised value.
                 damage *= 10;
             }
-            Unit target = other.gameObject.GetComponent<Unit>();
-            if (target.team != Team && target.TakeDamage(damage, false, archer.team))
+            Unit hitUnit = other.gameObject.GetComponent<Unit>();
+            if (hitUnit.team != Team && hitUnit.TakeDamage(damage, false, archer.team))
             {
                 archer?.IncreaseKill();
             }
@@ -71,10 +71,10 @@ public class BalistaArrowScript : MonoBehaviour
         // The rotation faces the enemy, measured from Vector3.up.
         float angle = Quaternion.FromToRotation(Vector3.up, cosestEnemy.unitTransform.position - archer.unitTransform.position).eulerAngles.z;
         transform.eulerAngles = new Vector3(0, 0, angle);
-        Vector3 normalized_direction = cosestEnemy.unitTransform.position - arrowTransform.position;
-        float magnitude = normalized_direction.magnitude;
+        Vector3 direction = cosestEnemy.unitTransform.position - arrowTransform.position;
+        float magnitude = direction.magnitude;
         // The end point is 10 units along the direction to the enemy. If the enemy sits at the
         // spawn point, the magnitude is zero and the result is NaN.
-        target = arrowTransform.position + normalized_direction / magnitude * 10;
+        target = arrowTransform.position + direction / magnitude * 10;
     }
 }

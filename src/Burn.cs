@@ -12,9 +12,9 @@ public class Burn : MonoBehaviour
 
     public static void GetInstance(int v, Transform t, Unit f)
     {
-        var wood = (Resources.Load($"Prefabs/Effects/Burn") as GameObject);
-        wood = Instantiate(wood);
-        wood.GetComponent<Burn>().Init(v, t, f);
+        var burn = (Resources.Load($"Prefabs/Effects/Burn") as GameObject);
+        burn = Instantiate(burn);
+        burn.GetComponent<Burn>().Init(v, t, f);
     }
 
     void Update()
@@ -35,10 +35,10 @@ public class Burn : MonoBehaviour
         target = t;
         unit = f;
 
-        StartCoroutine(StoreWood());
+        StartCoroutine(LowerArmor());
     }
 
-    System.Collections.IEnumerator StoreWood()
+    System.Collections.IEnumerator LowerArmor()
     {
         if(unit)
         {

@@ -17,10 +17,10 @@ public class CanonScript : MonoBehaviour
 
     public static void GetInstance(Unit a, InstanceManager instance, Unit cosestEnemy, float f)
     {
-        var arrow = (Resources.Load($"Prefabs/Effects/Canon") as GameObject);
-        arrow = Instantiate(arrow);
-        arrow.transform.position = new Vector3(a.unitTransform.position.x, a.unitTransform.position.y, a.unitTransform.position.z);
-        arrow.GetComponent<CanonScript>().Setup(instance, a, cosestEnemy, f);
+        var ball = (Resources.Load($"Prefabs/Effects/Canon") as GameObject);
+        ball = Instantiate(ball);
+        ball.transform.position = new Vector3(a.unitTransform.position.x, a.unitTransform.position.y, a.unitTransform.position.z);
+        ball.GetComponent<CanonScript>().Setup(instance, a, cosestEnemy, f);
     }
 
     // Update is called once per frame
@@ -51,14 +51,14 @@ public class CanonScript : MonoBehaviour
         }
     }
 
-    void Setup(InstanceManager i, Unit campFire, Unit cosestEnemy, float d)
+    void Setup(InstanceManager i, Unit shooter, Unit cosestEnemy, float d)
     {
         instances = i;
-        catapult = campFire;
+        catapult = shooter;
         // A copy of the position, so the ball does not track the enemy after firing.
         target = new Vector3(cosestEnemy.unitTransform.position.x, cosestEnemy.unitTransform.position.y, cosestEnemy.unitTransform.position.z);
         damage = d;
-        Team = campFire.team;
+        Team = shooter.team;
         Fighter fighter = cosestEnemy as Fighter;
         // Tanks take double damage, but only the aimed target is checked; other units in the blast
         // take the same doubled value.

@@ -29,8 +29,7 @@ public class FlameScript : MonoBehaviour
         {
             if(enemy.team != team)
             {
-                // Uses a 3D distance from the unit's transform, unlike other effects that use
-                // unitTransform.
+                // Uses a 3D distance.
                 if(Vector3.Distance(transform.position, enemy.transform.position) <= range)
                 {
                     if (enemy.TakeDamage(damage, true, source.team))

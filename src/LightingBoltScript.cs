@@ -25,11 +25,11 @@ public class LightingBoltScript : MonoBehaviour
     
     private InstanceManager instances;
 
-    public static void GetInstance(Unit owner, InstanceManager instanceManager, float damage, int team, int hitMultiplier, bool stun, Vector3 start, Unit speerFigther, List<string> aList)
+    public static void GetInstance(Unit owner, InstanceManager instanceManager, float damage, int team, int hitMultiplier, bool stun, Vector3 start, Unit target, List<string> alreadyHit)
     {
         var instanced = (Resources.Load($"Prefabs/Effects/LightingBolt") as GameObject);
         instanced = Instantiate(instanced);
-        Vector3 end = speerFigther.unitTransform.position;
+        Vector3 end = target.unitTransform.position;
         // The sprite is centred between the two ends, turned along the line and stretched to the
         // distance. The 1.56 factor matches the prefab's width.
         instanced.transform.position = (start + end) / 2;
@@ -37,7 +37,7 @@ public class LightingBoltScript : MonoBehaviour
         instanced.transform.eulerAngles = new Vector3(0, 0, angle);
         float distance = Vector2.Distance(start, end);
         instanced.transform.localScale = new Vector3(distance * 1.56f, 0.5f, 1);
-        instanced.GetComponent<LightingBoltScript>().Setup(instanceManager, owner, damage, team, hitMultiplier, stun, speerFigther, aList);
+        instanced.GetComponent<LightingBoltScript>().Setup(instanceManager, owner, damage, team, hitMultiplier, stun, target, alreadyHit);
     }
 
     void Update()
@@ -78,16 +78,16 @@ public class LightingBoltScript : MonoBehaviour
             }
             if (hitMultiplier > 0)
             {
-                foreach (Unit e in instances.units)
+                foreach (Unit unit in instances.units)
                 {
                     // The chain skips the owner's team and any unit already hit.
-                    if(e.team != owner.team && !alreadyHit.Contains(e.id))
+                    if(unit.team != owner.team && !alreadyHit.Contains(unit.id))
                     {
-                        if(e.IsAttackable())
+                        if(unit.IsAttackable())
                         {
-                            if (Vector2.Distance(enemy.unitTransform.position, e.unitTransform.position) < range)
+                            if (Vector2.Distance(enemy.unitTransform.position, unit.unitTransform.position) < range)
                             {
-                                GetInstance(owner, instances, damage, owner.team, hitMultiplier, false, enemy.unitTransform.position, e, alreadyHit);
+                                GetInstance(owner, instances, damage, owner.team, hitMultiplier, false, enemy.unitTransform.position, unit, alreadyHit);
                                 // The chain jumps to only the first enemy found in range.
                                 break;
                             }
@@ -100,7 +100,7 @@ public class LightingBoltScript : MonoBehaviour
         Destroy(gameObject);
     }
 
-    void Setup(InstanceManager i, Unit o, float d, int t, int h, bool s, Unit e, List<string> aList)
+    void Setup(InstanceManager i, Unit o, float d, int t, int h, bool s, Unit e, List<string> alreadyHit)
     {
         instances = i;
         owner = o;
@@ -110,8 +110,8 @@ public class LightingBoltScript : MonoBehaviour
         hitMultiplier = h - 1;
         stun = s;
         enemy = e;
-        alreadyHit = aList;
-        alreadyHit.Add(e.id);
+        this.alreadyHit = alreadyHit;
+        this.alreadyHit.Add(e.id);
         StartCoroutine(Attack());
     }
 }

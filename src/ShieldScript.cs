@@ -11,9 +11,9 @@ public class ShieldScript : MonoBehaviour
 
     public static void GetInstance(int v, Transform t, Unit f)
     {
-        var wood = (Resources.Load($"Prefabs/Effects/Shield") as GameObject);
-        wood = Instantiate(wood);
-        wood.GetComponent<ShieldScript>().Init(v, t, f);
+        var shield = (Resources.Load($"Prefabs/Effects/Shield") as GameObject);
+        shield = Instantiate(shield);
+        shield.GetComponent<ShieldScript>().Init(v, t, f);
     }
 
     void Update()
@@ -35,10 +35,10 @@ public class ShieldScript : MonoBehaviour
         target = t;
         figther = f;
 
-        StartCoroutine(StoreWood());
+        StartCoroutine(RaiseArmor());
     }
 
-    System.Collections.IEnumerator StoreWood()
+    System.Collections.IEnumerator RaiseArmor()
     {
         if (figther)
         {

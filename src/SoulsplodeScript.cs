@@ -16,14 +16,14 @@ public class SoulsplodeScript : MonoBehaviour
 
     public static void GetInstance(Unit source, Unit target, float damage)
     {
-        var arrow = (Resources.Load($"Prefabs/Effects/Soulsplode") as GameObject);
-        arrow = Instantiate(arrow);
-        arrow.GetComponent<SoulsplodeScript>().Setup(source, target, damage);
+        var soulsplode = (Resources.Load($"Prefabs/Effects/Soulsplode") as GameObject);
+        soulsplode = Instantiate(soulsplode);
+        soulsplode.GetComponent<SoulsplodeScript>().Setup(source, target, damage);
     }
 
     void Update()
     {
-        // Only the target is checked. If the source is destroyed, source.team on hit will throw.
+        // Only the target is checked.
         if(!target)
         {
             Destroy(gameObject);

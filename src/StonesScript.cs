@@ -7,18 +7,18 @@ public class StonesScript : MonoBehaviour
 {
     public static void GetInstance(Transform t)
     {
-        var wood = (Resources.Load($"Prefabs/Effects/Stones") as GameObject);
-        wood = Instantiate(wood);
+        var stones = (Resources.Load($"Prefabs/Effects/Stones") as GameObject);
+        stones = Instantiate(stones);
         // A copy of the position, so the debris stays put.
-        wood.transform.position = new Vector3(t.position.x, t.position.y, t.position.z);
+        stones.transform.position = new Vector3(t.position.x, t.position.y, t.position.z);
     }
 
     void Start()
     {
-        StartCoroutine(StoreWood());
+        StartCoroutine(Die());
     }
 
-    System.Collections.IEnumerator StoreWood()
+    System.Collections.IEnumerator Die()
     {
         yield return new WaitForSeconds(0.3f);
         Destroy(gameObject);

@@ -27,20 +27,20 @@ public class Stun : MonoBehaviour
     System.Collections.IEnumerator Die()
     {
         Unit?.SetAwake(false);
-        Color tmp = SpriteRenderer.color;
-        tmp.r = 0.483f;
-        tmp.g = 0.72f;
-        tmp.b = 1.0f;
-        SpriteRenderer.color = tmp;
+        Color color = SpriteRenderer.color;
+        color.r = 0.483f;
+        color.g = 0.72f;
+        color.b = 1.0f;
+        SpriteRenderer.color = color;
         yield return new WaitForSeconds(1.5f);
         // With several stuns stacked, only the last one left wakes the unit and resets its colour.
         if (GetComponents<Stun>().Length == 1) {
 
             Unit?.SetAwake(true);
-            tmp.r = 1.0f;
-            tmp.g = 1.0f;
-            tmp.b = 1.0f;
-            SpriteRenderer.color = tmp;
+            color.r = 1.0f;
+            color.g = 1.0f;
+            color.b = 1.0f;
+            SpriteRenderer.color = color;
         }
 
         // Removes only this component, not the unit.

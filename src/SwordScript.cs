@@ -11,9 +11,9 @@ public class SwordScript : MonoBehaviour
 
     public static void GetInstance(int v, Transform t, Unit f)
     {
-        var wood = (Resources.Load($"Prefabs/Effects/Sword") as GameObject);
-        wood = Instantiate(wood);
-        wood.GetComponent<SwordScript>().init(v, t, f);
+        var sword = (Resources.Load($"Prefabs/Effects/Sword") as GameObject);
+        sword = Instantiate(sword);
+        sword.GetComponent<SwordScript>().init(v, t, f);
     }
 
     void Update()
@@ -33,10 +33,10 @@ public class SwordScript : MonoBehaviour
         target = t;
         figther = f;
 
-        StartCoroutine(StoreWood());
+        StartCoroutine(RaiseDamage());
     }
 
-    System.Collections.IEnumerator StoreWood()
+    System.Collections.IEnumerator RaiseDamage()
     {
         if (figther)
         {

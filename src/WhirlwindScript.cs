@@ -23,7 +23,7 @@ public class WhirlwindScript : MonoBehaviour
 
     void Update()
     {
-        // Only the target is checked. If the source is destroyed, source.team on hit will throw.
+        // Only the target is checked.
         if(!target)
         {
             Destroy(gameObject);
