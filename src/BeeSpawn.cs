@@ -32,7 +32,7 @@ public class BeeSpawn : Unit
     }
 
     /// <summary>
-    /// Must run before Spawn, since Attack uses the animator and team set here.
+    /// Must run before Spawn, since SpawnBee uses the animator and team set here.
     /// </summary>
     public void Init(int t, bool m)
     {
@@ -44,10 +44,10 @@ public class BeeSpawn : Unit
     public void Spawn()
     {
         
-        StartCoroutine(Attack());
+        StartCoroutine(SpawnBee());
     }
 
-    private IEnumerator Attack()
+    private IEnumerator SpawnBee()
     {
         animator.SetTrigger(Misc.AnimatorUtils.ID_SPAWN);
         float animationTime = GetAnimtionTime();

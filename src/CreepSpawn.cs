@@ -76,25 +76,23 @@ public class CreepSpawn : MonoBehaviour
                     // removed, and a Golem component takes its place.
                     creep.GetComponent<Rigidbody2D>().constraints = RigidbodyConstraints2D.FreezeAll;
                     Destroy(creep.GetComponent<Fighter>());
-                    // Child 1 is removed before child 0 so child indexes don't shift between the
-                    // two calls.
                     Destroy(creepTransform.GetChild(1).gameObject);
                     Destroy(creepTransform.GetChild(0).gameObject);
-                    GameObject effectController = (GameObject)Instantiate(Resources.Load("Prefabs/Effects/CreepInfo"), creepTransform);
+                    GameObject creepInfo = (GameObject)Instantiate(Resources.Load("Prefabs/Effects/CreepInfo"), creepTransform);
                     switch (info.type)
                     {
                         case FighterType.Golem:
-                            effectController.transform.localPosition = new Vector3(0.0f, 0.0f, 0.0f);
+                            creepInfo.transform.localPosition = new Vector3(0.0f, 0.0f, 0.0f);
                             break;
                         case FighterType.Bat:
                         case FighterType.Bee:
                         case FighterType.BloodyEye:
                         case FighterType.Scorpion:
                         case FighterType.SpiderCrap:
-                            effectController.transform.localPosition = new Vector3(0.0f, -0.15f, 0.0f);
+                            creepInfo.transform.localPosition = new Vector3(0.0f, -0.15f, 0.0f);
                             break;
                         case FighterType.Rat:
-                            effectController.transform.localPosition = new Vector3(0.0f, -0.2f, 0.0f);
+                            creepInfo.transform.localPosition = new Vector3(0.0f, -0.2f, 0.0f);
                             break;
                     }
                     // On this map layout creeps are turned to face the centre by which side of x =
@@ -104,12 +102,12 @@ public class CreepSpawn : MonoBehaviour
                         if (creepTransform.position.x > 0)
                         {
                             creepTransform.rotation = Quaternion.Euler(0f, 0f, -90);
-                            effectController.transform.rotation = Quaternion.Euler(0f, 0f, -90);
+                            creepInfo.transform.rotation = Quaternion.Euler(0f, 0f, -90);
                         }
                         else
                         {
                             creepTransform.rotation = Quaternion.Euler(0f, 0f, 90);
-                            effectController.transform.rotation = Quaternion.Euler(0f, 0f, 90);
+                            creepInfo.transform.rotation = Quaternion.Euler(0f, 0f, 90);
                         }
                     }
                     creep.tag = "Golem";

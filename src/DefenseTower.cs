@@ -141,24 +141,24 @@ public class DefenseTower : Unit
 			// Flames are laid out in rings of up to 5 around the target, with radius 0.2 times the
 			// ring number. For example, fireHitMultiplier 7 gives ring 1 with 5 flames 72° apart
 			// at 0.2, then ring 2 with 2 flames 180° apart at 0.4.
-			int Ebene = 1;
-			float targetplace = fireHitMultiplier;
-			while (targetplace > 0)
+			int ring = 1;
+			float flamesLeft = fireHitMultiplier;
+			while (flamesLeft > 0)
 			{
-				float amountOfFlames = targetplace;
+				float amountOfFlames = flamesLeft;
 				if (amountOfFlames > 5)
 				{
 					amountOfFlames = 5;
 				}
-				targetplace -= 5;
+				flamesLeft -= 5;
 				for (int i = 0; i < amountOfFlames; i++)
 				{
-					float Angle = (360 / amountOfFlames) * (i);
-					double v2_x = (Mathf.Cos(Angle * (Mathf.PI / 180))) * (0.2f * Ebene);
-					double v2_y = (Mathf.Sin(Angle * (Mathf.PI / 180))) * (0.2f * Ebene);
-					FlameScript.GetInstance(instances, this, damage, (target.unitTransform.position + new Vector3((float)v2_x,(float)v2_y)), 0.1f);
+					float angle = (360 / amountOfFlames) * (i);
+					float offsetX = (Mathf.Cos(angle * Mathf.Deg2Rad)) * (0.2f * ring);
+					float offsetY = (Mathf.Sin(angle * Mathf.Deg2Rad)) * (0.2f * ring);
+					FlameScript.GetInstance(instances, this, damage, (target.unitTransform.position + new Vector3(offsetX,offsetY)), 0.1f);
 				}
-				Ebene++;
+				ring++;
 			}
 			if (fireHitMultiplier > 0)
 			{
@@ -273,12 +273,12 @@ public class DefenseTower : Unit
 		Destroy(gameObject);
 		instances.defenseTowers.Remove(this);
 		instances.units.Remove(this);
-		GameObject Go = Instantiate(Resources.Load("Prefabs/Platoo")) as GameObject;
-		Go.transform.position = new Vector3(unitTransform.position.x, unitTransform.position.y, 0);
-		Platoo controller = Go.GetComponent<Platoo>();
-		controller.isMidLane = SpawnSkillMidLane(); ;
-		controller.team = team;
-		instances.platoos.Add(controller);
+		GameObject platooObject = Instantiate(Resources.Load("Prefabs/Platoo")) as GameObject;
+		platooObject.transform.position = new Vector3(unitTransform.position.x, unitTransform.position.y, 0);
+		Platoo platoo = platooObject.GetComponent<Platoo>();
+		platoo.isMidLane = SpawnSkillMidLane();
+		platoo.team = team;
+		instances.platoos.Add(platoo);
 		GetComponent<StageTrigger>()?.Finish();
 		instances.PlayCollapseSound();
 		yield return null;

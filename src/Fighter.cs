@@ -171,16 +171,16 @@ public class Fighter : Unit {
 			Platoo closestPlatooTarget = null;
 			var closestPlatooTargetDist = 10000f;
 
-			foreach (var platoo in instances.platoos) {
+			foreach (var candidate in instances.platoos) {
 
-				if (platoo.beeSpawn || platoo.unit == FighterType.None || platoo.team != team || platoo.isTower) {
+				if (candidate.beeSpawn || candidate.unit == FighterType.None || candidate.team != team || candidate.isTower) {
 					continue;
 				}
 
-				float distance = Vector2.Distance(unitTransform.position, platoo.transform.position);
+				float distance = Vector2.Distance(unitTransform.position, candidate.transform.position);
 
 				if (distance < closestPlatooTargetDist) {
-					closestPlatooTarget = platoo;
+					closestPlatooTarget = candidate;
 					closestPlatooTargetDist = distance;
 				}
 			}
@@ -208,7 +208,6 @@ public class Fighter : Unit {
 
 				platooTarget.beeSpawn = beaSpawn;
 
-				//instances are added added also in Init();
 				instances.blossoms.Add(beaSpawn);
 				instances.units.Add(beaSpawn);
 
@@ -269,13 +268,13 @@ public class Fighter : Unit {
 							closestDistance = distance;
 							closestEnemy = waypoint;
 
-							var attackDistTemp = attackDistance + attackDistanceExtra;
+							var reachDistance = attackDistance + attackDistanceExtra;
 
-							if (attackDistTemp < 1.2f) {
-								attackDistTemp = 1.2f;
+							if (reachDistance < 1.2f) {
+								reachDistance = 1.2f;
 							}
 
-							if (distance < attackDistTemp) {
+							if (distance < reachDistance) {
 								checkedWaypoint = true;
 
 								closestEnemy = null; //this is workaround, so waypoints are not attacked
@@ -417,7 +416,7 @@ public class Fighter : Unit {
 				return;
 			}
 
-			Vector3 x;
+			Vector3 sidestepTarget;
 
 			//try to flank when attacking pail
 			float selfX = unitTransform.position.x;
@@ -428,12 +427,12 @@ public class Fighter : Unit {
 			float randomY = unitTransform.position.y + Random.Range(-0.01f, 0.01f);
 
 			if (other.gameObject.transform.position.x > selfX) {
-				x = new Vector3(unitTransform.position.x - 0.5f, randomY, 0f);
+				sidestepTarget = new Vector3(unitTransform.position.x - 0.5f, randomY, 0f);
 			} else {
-				x = new Vector3(unitTransform.position.x + 0.5f, randomY, 0f);
+				sidestepTarget = new Vector3(unitTransform.position.x + 0.5f, randomY, 0f);
 			}
 
-			unitTransform.position = Vector2.MoveTowards(unitTransform.position, x , moveSpeed * Time.deltaTime);
+			unitTransform.position = Vector2.MoveTowards(unitTransform.position, sidestepTarget , moveSpeed * Time.deltaTime);
 		}
 	}
 
@@ -462,13 +461,13 @@ public class Fighter : Unit {
 
 			    float multiplier = hitMultiplier;
 			    if (multiplier > 0) {
-				    foreach (var u in instances.units) {
-					    if (u.team != team
-					        && u != target && u.IsAttackable()
-					        && Vector2.Distance(unitTransform.position, u.unitTransform.position) <
+				    foreach (var unit in instances.units) {
+					    if (unit.team != team
+					        && unit != target && unit.IsAttackable()
+					        && Vector2.Distance(unitTransform.position, unit.unitTransform.position) <
 					        attackDistance + 0.2f) {
 
-						    Arrow.GetInstance(this, u, damage);
+						    Arrow.GetInstance(this, unit, damage);
 
 						    multiplier--;
 
@@ -483,7 +482,7 @@ public class Fighter : Unit {
 		    } else if (weapon == FighterInfo.Weapon.FIRE) {
 			    FlameScript.GetInstance(instances, this, damage, target.unitTransform.position, 0.1f);
 
-			    var n = 1;
+			    var ring = 1;
 			    var multiplier = hitMultiplier;
 
 			    while (multiplier > 0) {
@@ -495,14 +494,14 @@ public class Fighter : Unit {
 
 				    for (var i = 0; i < flameCount; i++) {
 					    var angle = 360f / flameCount * i;
-					    double xx = (float)Mathf.Cos(angle * Mathf.Deg2Rad) * (0.2f * n);
-					    double yy = (float)Mathf.Sin(angle * Mathf.Deg2Rad) * (0.2f * n);
+					    float offsetX = Mathf.Cos(angle * Mathf.Deg2Rad) * (0.2f * ring);
+					    float offsetY = Mathf.Sin(angle * Mathf.Deg2Rad) * (0.2f * ring);
 
 					    FlameScript.GetInstance(instances, this, damage, target.unitTransform.position +
-					                                                     new Vector3((float) xx, (float) yy, 0), 0.1f);
+					                                                     new Vector3(offsetX, offsetY, 0), 0.1f);
 				    }
 
-				    n++;
+				    ring++;
 			    }
 
 			    instances.PlayFireSound();
@@ -560,9 +559,9 @@ public class Fighter : Unit {
 		    } else if (weapon == FighterInfo.Weapon.FIRECROSS) {
 
 			    FireCrossScript.GetInstance(this, target, damage,
-				    new Vector3(unitTransform.position.x, unitTransform.position.y, unitTransform.position.z));
+				    unitTransform.position);
 
-			    var th = 0;
+			    var extraTargets = 0;
 
 			    foreach (var unit in instances.units) {
 				    if (unit.team != team
@@ -571,10 +570,10 @@ public class Fighter : Unit {
 				        attackDistance) {
 
 					    FireCrossScript.GetInstance(this, unit, damage,
-						    new Vector3(unitTransform.position.x, unitTransform.position.y, unitTransform.position.z));
+						    unitTransform.position);
 
-					    th++;
-					    if (th == 5) {
+					    extraTargets++;
+					    if (extraTargets == 5) {
 						    break;
 					    }
 				    }

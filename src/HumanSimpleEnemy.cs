@@ -10,40 +10,39 @@ public class HumanSimpleEnemy : EnemyBase
     {
         if (enemyActions < Time.timeSinceLevelLoad / 20f)
         {
-            // Despite its name, this counts filled own squads, not empty ones.
-            int noneCount = 0;
+            int filledCount = 0;
             foreach (Platoo platoo in instances.platoos)
             {
                 if (platoo.team == team && platoo.unit != FighterType.None)
                 {
-                    noneCount++;
+                    filledCount++;
                 }
             }
-            if (noneCount == 0)
+            if (filledCount == 0)
             {
                 BuildPlatoo(FighterType.Pikeman);
             }
-            else if (noneCount == 1)
+            else if (filledCount == 1)
             {
                 BuildPlatoo(FighterType.Pikeman);
             }
-            else if (noneCount == 2)
+            else if (filledCount == 2)
             {
                 BuildPlatoo(FighterType.Pikeman);
             }
-            else if (noneCount == 3)
+            else if (filledCount == 3)
             {
                 BuildPlatoo(FighterType.Swordman);
             }
-            else if (noneCount == 4)
+            else if (filledCount == 4)
             {
                 BuildPlatoo(FighterType.Pikeman);
             }
-            else if (noneCount == 5)
+            else if (filledCount == 5)
             {
                 BuildPlatoo(FighterType.Archer);
             }
-            else if (noneCount == 6)
+            else if (filledCount == 6)
             {
                 BuildPlatoo(FighterType.Archer);
             }
@@ -51,10 +50,10 @@ public class HumanSimpleEnemy : EnemyBase
             {
                 // Next's upper bound is exclusive, so the index is in range for a non-empty list;
                 // the check covers an empty list.
-                int noneCountWinner = (new System.Random()).Next(0, avaidableFigthers.Count);
-                if (noneCountWinner < avaidableFigthers.Count)
+                int winnerIndex = (new System.Random()).Next(0, avaidableFigthers.Count);
+                if (winnerIndex < avaidableFigthers.Count)
                 {
-                    FighterType unit = avaidableFigthers[noneCountWinner];
+                    FighterType unit = avaidableFigthers[winnerIndex];
                     BuildPlatoo(unit);
                 }
             }

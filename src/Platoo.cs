@@ -14,7 +14,7 @@ public class Platoo : MonoBehaviour
     /// </summary>
     private String prefabName = "";
 
-	// number of kills to unlock another upgrad
+	// kills made by this platoo's units
     internal int kills = 0;
 
 	// number of spawns of this platoo
@@ -58,19 +58,19 @@ public class Platoo : MonoBehaviour
         // A tower platoo has one extra child, so the bar is drawn only when a unit child also
         // exists. Child 0 / child 0 is assumed to be the progress bar.
         if(gameObject.transform.childCount > (isTower ? 1 : 0)){
-            float f = 0;
+            float progress = 0;
             if(GetNextHeroUpgradeKills() > 0){
                 // The bar width is 2 × kills / next threshold. For example, 15 kills toward 30
                 // gives width 1.0. After 100 kills the threshold is 0, so the width is 0.
-                f = (float)kills / (float)GetNextHeroUpgradeKills();
+                progress = (float)kills / (float)GetNextHeroUpgradeKills();
             }
-            gameObject.transform.GetChild(0).GetChild(0).GetComponent<SpriteRenderer>().size = new Vector2(f * 2f, 0.4f);
+            gameObject.transform.GetChild(0).GetChild(0).GetComponent<SpriteRenderer>().size = new Vector2(progress * 2f, 0.4f);
         }
     }
     
 	// Build unit on platoo
 	private void Setup(){
-		// If it is a tower init tower unit
+		// A normal platoo shows its unit; a tower platoo inits its tower unit.
 		if (!isTower) {
 			GetComponent<SpriteRenderer> ().sprite = Resources.Load<Sprite> ("platoo");
 			FighterInfo info = FighterInfo.GetFighterInfo (unit);
@@ -162,11 +162,11 @@ public class Platoo : MonoBehaviour
             spawns++;
 			// default platoo spawn
 			if (!isTower) {
-                GameObject c = Instantiate(Resources.Load("Prefabs/Units/" + prefabName)) as GameObject;
-                if (c)
+                GameObject unitObject = Instantiate(Resources.Load("Prefabs/Units/" + prefabName)) as GameObject;
+                if (unitObject)
                 {
-                    c.transform.position = new Vector3(transform.position.x, transform.position.y, transform.position.z);
-                    Fighter fighter = c.GetComponent<Fighter>();
+                    unitObject.transform.position = transform.position;
+                    Fighter fighter = unitObject.GetComponent<Fighter>();
                     fighter.platoo = this;
                     fighter.InitUnit(instances, team, isMidLane, unit, upgrades);
                     fighter.lane = lane;

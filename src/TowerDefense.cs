@@ -512,8 +512,6 @@ public class TowerDefenseGame : MonoBehaviour
                 if (lastCreepSpawn <= 0)
                 {
                     FighterInfo info = FighterInfo.GetFighterInfoWithUpgrades(Levels[LevelIndex][CreepIndex], Upgrades);
-                    // A prefab that fails to load skips this creep but still advances the index
-                    // and the 2 s timer.
                     GameObject unitGameObject = Instantiate(Resources.Load("Prefabs/Units/" + info.prefabName)) as GameObject;
                     if (unitGameObject)
                     {
@@ -643,12 +641,12 @@ public class TowerDefenseGame : MonoBehaviour
         foreach (FighterType type in Levels[LevelIndex].Distinct())
         {
             FighterInfo info = FighterInfo.GetFighterInfo(type);
-            GameObject gameObject = (GameObject)Instantiate(CreepInfoBox, CreepInfoGroup.transform);
-            gameObject.transform.localScale = new Vector3(1, 1, 1);
-            CreepInfoBox creepInfoBox = gameObject.GetComponent<CreepInfoBox>();
+            GameObject infoBox = Instantiate(CreepInfoBox, CreepInfoGroup.transform);
+            infoBox.transform.localScale = new Vector3(1, 1, 1);
+            CreepInfoBox creepInfoBox = infoBox.GetComponent<CreepInfoBox>();
             creepInfoBox.type = type;
             creepInfoBox.count = Levels[LevelIndex].Count(c => c == type);
-            foreach (Text text in gameObject.GetComponentsInChildren<Text>())
+            foreach (Text text in infoBox.GetComponentsInChildren<Text>())
             {
                 if (text.name.Equals("CreepGoldCountText"))
                 {
@@ -661,7 +659,7 @@ public class TowerDefenseGame : MonoBehaviour
                 }
             }
 
-            foreach (Image image in gameObject.GetComponentsInChildren<Image>())
+            foreach (Image image in infoBox.GetComponentsInChildren<Image>())
             {
                 if (image.name.Equals("CreepImage"))
                 {
@@ -679,12 +677,12 @@ public class TowerDefenseGame : MonoBehaviour
     {
         if (other.gameObject.CompareTag("Figther"))
         {
-            TowerDefenseCreep Enemy = other.gameObject.GetComponent<TowerDefenseCreep>();
-            if (Enemy.team == GameScript.PLAYER_TEAM)
+            TowerDefenseCreep creep = other.gameObject.GetComponent<TowerDefenseCreep>();
+            if (creep.team == GameScript.PLAYER_TEAM)
             {
                 AddLife();
-                Enemy.Gold = 0;
-                Enemy.Kill(-1);
+                creep.Gold = 0;
+                creep.Kill(-1);
             }
         }
     }

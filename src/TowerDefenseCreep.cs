@@ -227,14 +227,14 @@ public class TowerDefenseCreep : Unit
 
         // Setup Upgrade
         var i = 0;
-        foreach (UpgradeType type in upgrades)
+        foreach (UpgradeType upgradeType in upgrades)
         {
             // Upgrades beyond the number of slots are still counted but are not drawn.
             if (unitTransform.GetChild(1).childCount > i)
             {
-                UpgradeInfo info2 = UpgradeInfo.GetUpgradeInfo(type);
+                UpgradeInfo upgradeInfo = UpgradeInfo.GetUpgradeInfo(upgradeType);
                 unitTransform.GetChild(1).GetChild(i).GetComponent<SpriteRenderer>().sprite =
-                    Resources.LoadAll<Sprite>("Units/items")[info2.resourceIndex];
+                    Resources.LoadAll<Sprite>("Units/items")[upgradeInfo.resourceIndex];
             }
 
             i++;

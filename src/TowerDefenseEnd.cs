@@ -17,13 +17,13 @@ public class TowerDefenseEnd : MonoBehaviour
     {
         if (other.gameObject.CompareTag("Figther"))
         {
-            TowerDefenseCreep Enemy = other.gameObject.GetComponent<TowerDefenseCreep>();
-            if (Enemy.team == GameScript.ENEMY_TEAM)
+            TowerDefenseCreep creep = other.gameObject.GetComponent<TowerDefenseCreep>();
+            if (creep.team == GameScript.ENEMY_TEAM)
             {
                 game.RemoveLife();
                 // Gold is cleared before Kill so that a creep that leaks through pays no bounty.
-                Enemy.Gold = 0;
-                Enemy.Kill(-1);
+                creep.Gold = 0;
+                creep.Kill(-1);
             }
         }
     }

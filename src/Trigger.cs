@@ -29,14 +29,14 @@ public class Trigger : MonoBehaviour
         // including entries by objects that have no Unit.
         if (lastCheck < 0)
         {
-            Unit Enemy = other.gameObject.GetComponent<Unit>();
-            if (Enemy)
+            Unit unit = other.gameObject.GetComponent<Unit>();
+            if (unit)
             {
                 // Fire is cast only when a player-team unit enters. Other skill types respond to
                 // units of either team.
                 if (skillType == SkillType.Fire)
                 {
-                    if (Enemy.team == GameScript.PLAYER_TEAM) receiver.OnClickSkillButton(SkillType.Fire);
+                    if (unit.team == GameScript.PLAYER_TEAM) receiver.OnClickSkillButton(SkillType.Fire);
                 }
                 else
                 {
