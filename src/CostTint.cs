@@ -11,7 +11,7 @@ public class CostTint : MonoBehaviour
     public void UpdateCost(int currentGold)
     {
         
-        // Affordable when gold equals the cost exactly; green when affordable, otherwise red.
+        // Affordable when gold is at least the cost; green when affordable, otherwise red.
         if (currentGold >= cost)
         {
             Color col;

@@ -374,7 +374,7 @@ public class FighterInfo
             {
                 // Shows the total after extras. The float is turned into text with the default
                 // formatting.
-                text.text = fighterInfo.GetHealth() + ""; ;
+                text.text = fighterInfo.GetHealth() + "";
             }
             else if(text.name.Equals("UnitDamage"))
             {

@@ -151,8 +151,7 @@ public class LevelMenu : MonoBehaviour
                 }
 
                 // Each listener captures its own stage's info.
-                LevelInfo closuredInfo = levelInfo;
-                go.GetComponentInChildren<Button>().onClick.AddListener(()=>OnClickLevelButton(closuredInfo));
+                go.GetComponentInChildren<Button>().onClick.AddListener(()=>OnClickLevelButton(levelInfo));
             } else {
                 GameObject go = GameObject.Instantiate(LevelButtonLocked);
                 go.transform.SetParent(Content.transform);
@@ -186,10 +185,10 @@ public class LevelMenu : MonoBehaviour
         // This converts screen pixels to canvas units and keeps a 37-unit margin. For example,
         // 1080 px at scale 1.5 gives 720 - 37 = 683. With cells 200 wide that makes 3 per row, so
         // level 7 sits in row 2.
-        var usableWidth = Screen.width / (float) canvas.GetComponent<RectTransform>().localScale.x - 37;
+        var usableWidth = Screen.width / canvas.GetComponent<RectTransform>().localScale.x - 37;
 
-        var cellsPerRow = (int)System.Math.Floor((double) (usableWidth / grid.cellSize.x ) );
-        var rowBeforeCurrentLevel = (int)System.Math.Floor((double) (currentLevel / (float)cellsPerRow) );
+        var cellsPerRow = (int)System.Math.Floor(usableWidth / grid.cellSize.x);
+        var rowBeforeCurrentLevel = (int)System.Math.Floor(currentLevel / (float)cellsPerRow);
 
         var offset = rowBeforeCurrentLevel * grid.cellSize.y + grid.padding.top;
         var contentHeight = Content.transform.parent.GetComponent<RectTransform>().rect.size.y;

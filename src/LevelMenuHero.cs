@@ -21,13 +21,13 @@ public class LevelMenuHero : MonoBehaviour
         }
     }
     /// <summary>
-    /// contains says whether the level this node depends on is in the unlocked list; finished means
+    /// pathUnlocked says whether the level this node depends on is in the unlocked list; finished means
     /// this node's own level is in that list.
     /// </summary>
-    internal void Init(bool contains)
+    internal void Init(bool pathUnlocked)
     {
         isFinished = UserSettings.GetUnlockedLevels().Contains(type);
-        isPathUnlocked = contains;
+        isPathUnlocked = pathUnlocked;
 
         // Locked nodes get dark body and highlight; unlocked but unfinished nodes only get a
         // lighter highlight; finished nodes keep their editor colours.
@@ -62,8 +62,8 @@ public class LevelMenuHero : MonoBehaviour
                     }
                     else
                     {
-                        var si = SkillInfo.GetSkillInfo(info.skillreward);
-                        sprite.sprite = Resources.Load<Sprite>("UI/" + si.images[0]);
+                        var skillInfo = SkillInfo.GetSkillInfo(info.skillreward);
+                        sprite.sprite = Resources.Load<Sprite>("UI/" + skillInfo.images[0]);
                         // With only one reward present, the remaining icon is centred instead of
                         // sitting beside an empty slot.
                         if (info.unitReward == FighterType.None)
@@ -83,8 +83,8 @@ public class LevelMenuHero : MonoBehaviour
                     }
                     else
                     {
-                        var fr = FighterInfo.GetFighterInfo(info.unitReward);
-                        sprite.sprite = Resources.LoadAll<Sprite>("Units/preview")[fr.previewImageIndex];
+                        var fighterInfo = FighterInfo.GetFighterInfo(info.unitReward);
+                        sprite.sprite = Resources.LoadAll<Sprite>("Units/preview")[fighterInfo.previewImageIndex];
                         if (info.skillreward == SkillType.None)
                         {
                             sprite.transform.localPosition = Vector2.zero;

@@ -126,8 +126,7 @@ public class LevelMenuMap : MonoBehaviour
     {
         float screenAspect = ((float)Screen.width) / Screen.height;
         float cameraHeight = camera.orthographicSize * 2;
-        Bounds bounds = new Bounds(camera.transform.position, new Vector3(cameraHeight * screenAspect, cameraHeight, 0));
-        return bounds;
+        return new Bounds(camera.transform.position, new Vector3(cameraHeight * screenAspect, cameraHeight, 0));
     }
 
     private void CheckClicks()
@@ -176,10 +175,10 @@ public class LevelMenuMap : MonoBehaviour
     private void ShowLevelDialog(LevelMenuHero hero)
     {
         var info = LevelInfo.GetLevelInfo(hero.type);
-        var hi = HeroInfo.GetHeroInfo(info.type);
+        var heroInfo = HeroInfo.GetHeroInfo(info.type);
         levelDialog = Instantiate(Resources.Load("Prefabs/Dialogs/LevelDialog")) as GameObject;
-        GameObject.Find("HeroImage").GetComponent<Image>().sprite = Resources.LoadAll<Sprite>("Units/" + hi.image)[0];
-        GameObject.Find("HeroImage").GetComponent<Image>().transform.localScale = new Vector3(hi.imageScale, hi.imageScale, hi.imageScale);
+        GameObject.Find("HeroImage").GetComponent<Image>().sprite = Resources.LoadAll<Sprite>("Units/" + heroInfo.image)[0];
+        GameObject.Find("HeroImage").GetComponent<Image>().transform.localScale = new Vector3(heroInfo.imageScale, heroInfo.imageScale, heroInfo.imageScale);
         GameObject.Find("LifeText").GetComponent<Text>().text = "" + info.health;
         GameObject.Find("DamageText").GetComponent<Text>().text = "" + info.damage;
         GameObject.Find("RegenerationText").GetComponent<Text>().text = "" + info.regen;
@@ -200,8 +199,8 @@ public class LevelMenuMap : MonoBehaviour
         {
             if (i < info.figthers.Count)
             {
-                var fr = FighterInfo.GetFighterInfo(info.figthers[i]);
-                GameObject.Find("Unit" + (i + 1) + "Image").GetComponent<Image>().sprite = Resources.LoadAll<Sprite>("Units/preview")[fr.previewImageIndex];
+                var fighterInfo = FighterInfo.GetFighterInfo(info.figthers[i]);
+                GameObject.Find("Unit" + (i + 1) + "Image").GetComponent<Image>().sprite = Resources.LoadAll<Sprite>("Units/preview")[fighterInfo.previewImageIndex];
             }
             else
             {
@@ -257,8 +256,8 @@ public class LevelMenuMap : MonoBehaviour
 
     private static void SetUnitRewardImage(LevelInfo info, string image)
     {
-        var fr = FighterInfo.GetFighterInfo(info.unitReward);
-        GameObject.Find(image).GetComponent<Image>().sprite = Resources.LoadAll<Sprite>("Units/preview")[fr.previewImageIndex];
+        var fighterInfo = FighterInfo.GetFighterInfo(info.unitReward);
+        GameObject.Find(image).GetComponent<Image>().sprite = Resources.LoadAll<Sprite>("Units/preview")[fighterInfo.previewImageIndex];
     }
 
     /// <summary>

@@ -11,15 +11,15 @@ using UnityEngine.UI;
 public class SkillMenu : MonoBehaviour
 {
     private bool isSoundOn = true;
-    private GameObject levelButton;
+    private GameObject skillButton;
     private GameObject skillButtonEmpty;
     private GameObject content;
 
     void Start()
     {
-        // These lookups run before ShowMenu, which clones levelButton and clears content; the
+        // These lookups run before ShowMenu, which clones skillButton and clears content; the
         // templates must not sit under Content or the clear would destroy them.
-        levelButton = GameObject.Find("SkillButton");
+        skillButton = GameObject.Find("SkillButton");
         skillButtonEmpty = GameObject.Find("SkillButtonEmpty");
         content = GameObject.Find("Content");
         ShowMenu();
@@ -48,7 +48,7 @@ public class SkillMenu : MonoBehaviour
     }
 
     /// <summary>
-    /// Loads the scene before playing the click; the sound comes from levelButton in this scene, so
+    /// Loads the scene before playing the click; the sound comes from skillButton in this scene, so
     /// it may be cut off when the load completes.
     /// </summary>
     private void CloseScene()
@@ -94,7 +94,7 @@ public class SkillMenu : MonoBehaviour
                 // Skills that summon a fighter show its health and damage, so extras are reset
                 // first to keep the menu from showing boosted stats.
                 fighterInfo?.ResetExtras();
-                GameObject button = Instantiate(levelButton, content.transform);
+                GameObject button = Instantiate(skillButton, content.transform);
                 // Forces unit scale because a child instantiated under a scaled layout can take on
                 // a different scale.
                 button.transform.localScale = new Vector3(1f, 1f, 1f);
@@ -254,11 +254,9 @@ public class SkillMenu : MonoBehaviour
                 {
                     ColorUtility.TryParseHtmlString("#1e7e14", out Color color);
                     button.GetComponent<Image>().color = color;
-                    // Copies the loop variable into a local before the lambda captures it.
-                    SkillInfo captured = info;
                     button.GetComponent<Button>().onClick.AddListener(() =>
                     {
-                        OnClickSkillButton(captured);
+                        OnClickSkillButton(info);
                     });
                 }
             }
@@ -282,7 +280,7 @@ public class SkillMenu : MonoBehaviour
     {
         if (isSoundOn)
         {
-            levelButton.GetComponent<AudioSource>().Play();
+            skillButton.GetComponent<AudioSource>().Play();
         }
     }
 }
