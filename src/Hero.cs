@@ -769,7 +769,7 @@ public class Hero : Unit {
     }
 
     /// <summary>
-    /// Only team 0 refreshes the button icons and shows the level-up notice, because only the
+    /// Only the player team refreshes the button icons and shows the level-up notice, because only the
     /// player hero has buttons.
     /// </summary>
     void UpgradeSkill() {
