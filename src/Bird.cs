@@ -46,9 +46,9 @@ public class Bird : MonoBehaviour
         else
         {
             LookAtTarget();
-            // A kill happens within 0.1 units; the target is not cleared here, so a new target is
-            // picked only once the killed one becomes null.
-            if (Vector2.Distance(birdTransform.position, target.unitTransform.position) < 0.1f)
+            // A kill happens within 0.1 units, once: a dying target is not killed again. The target
+            // is not cleared here, so a new target is picked only once the killed one becomes null.
+            if (!target.IsDead() && Vector2.Distance(birdTransform.position, target.unitTransform.position) < 0.1f)
             {
                 target.Kill(-1);
                 kills++;

@@ -189,7 +189,7 @@ public class ConquerEnemy : EnemyBase
         }
         foreach (Fighter figher in instances.fighters)
         {
-            figher.Kill(-1);
+            if (!figher.IsDead()) figher.Kill(-1);
         }
 
         int playerGold = 0;

@@ -174,6 +174,16 @@ public class MatchJobTests : GameTest
         Assert.Null(Player.Find("Fog2"));
         Player.Click("FarmingGiftFarmButton");
         Assert.Equal(FighterType.Swordman, Platoo("Left1").unit);
+
+        // A killer bird that reaches a fighter kills it once: it is gone after its death animation.
+        Player.Wait(3.5f);
+        Player.Click("FightButton");
+        var bird = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefabs/Units/Bird"));
+        Player.Frame();
+        var victim = Instances.fighters.OrderBy(f => Vector2.Distance(f.transform.position, new Vector2(-3, 0))).First();
+        bird.transform.position = victim.transform.position;
+        Player.Wait(3);
+        Assert.DoesNotContain(victim, Instances.fighters);
     }
 
     [Fact]
